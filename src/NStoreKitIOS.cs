@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class NStoreKitIOS : NStoreKit
+{
+	public NStoreKitIOS()
+	{
+	}
+}
