@@ -150,7 +150,7 @@ public class GameDirector : MonoBehaviour
 
     public DamagebleTarget GetClosestAIDamageTarget( Vector3 inPos, float maxRange )
     {
-        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE )
+        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN )
         {
             return mWaveManager.GetClosestAIDamageTarget( inPos, maxRange);
         }
@@ -164,7 +164,7 @@ public class GameDirector : MonoBehaviour
 
     public int GetTotalStageEnemies()
     {
-        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE && mEventDirector != null )
+        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN && mEventDirector != null )
         {
             return mEventDirector.GetTotalEnemies();
         }
@@ -173,7 +173,7 @@ public class GameDirector : MonoBehaviour
 
     public void AddNeutralController(NeutralController nc)
     {
-        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE)
+        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
         {
             mWaveManager.AddNeutralController( nc );
         }
@@ -254,7 +254,7 @@ public class GameDirector : MonoBehaviour
 
         profile.SetInt( headKey + "ST", (int) mState );
 
-        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE )
+        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN )
         {
             if ( mEventDirector != null )
             {
@@ -295,7 +295,7 @@ public class GameDirector : MonoBehaviour
         // range checking.
         mState = (GAMESTATE) profile.GetInt(headKey + "ST", (int) mState);
 
-        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE )
+        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN )
         {
             if ( mEventDirector != null )
             {
@@ -601,7 +601,7 @@ public class GameDirector : MonoBehaviour
 
             mGameInstance.Tick( Time.deltaTime );
 
-            if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE && mEventDirector != null )
+            if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN && mEventDirector != null )
             {
                 mEventDirector.Tick( );        // event director must always tick near the start
             }
@@ -700,7 +700,7 @@ public class GameDirector : MonoBehaviour
 
         mGameInstance.ResetStats();
 
-        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE )
+        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN )
         {
             // mStartingEventID is read once and cleared, so a later restart does not reuse the
             // checkpoint unless it is set again.
@@ -749,7 +749,7 @@ public class GameDirector : MonoBehaviour
         SetStateInternal( GAMESTATE.GS_ENDED );
         Messenger.Broadcast( "Level Ended" );
 
-        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE )
+        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN )
         {
             mEventDirector.Destroy( );
         }
@@ -903,7 +903,7 @@ public class GameDirector : MonoBehaviour
 
 
 
-        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_RELEASE )
+        if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN )
         {
             GameObject obj = GameObject.Find( "EventDirector" );
             if ( obj != null )

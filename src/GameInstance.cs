@@ -32,7 +32,7 @@ public class GameInstance : MonoBehaviour
     public int mRocketDamage = 0;
     public int mFlamethrowerDamage = 0;
 
-    private NStageProfile.NStageMode mStageMode = NStageProfile.NStageMode.NSTAGE_MODE_STORY;
+    private NStageProfile.NStageMode mStageMode = NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN;
     private NStagePlayerProfile mStageProfile = null;
 
     private bool mEndGameProcessed = false;
@@ -178,7 +178,7 @@ public class GameInstance : MonoBehaviour
             return;
         }
 
-        if (mStageMode == NStageProfile.NStageMode.NSTAGE_MODE_STORY || mStageMode == NStageProfile.NStageMode.NSTAGE_MODE_SURVIVAL)
+        if (mStageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN || mStageMode == NStageProfile.NStageMode.NSTAGE_MODE_SURVIVAL)
         {
             // Update profile stats
             activeProfile.AddFlightTime((int)mFlightTime);
@@ -345,13 +345,13 @@ public class GameInstance : MonoBehaviour
             // Track total stages completed.
             activeProfile.AddMissionCompleted(1);
 
-            // if stage mode is story, give bonus
-            if (mStageMode == NStageProfile.NStageMode.NSTAGE_MODE_STORY)
+            // if stage mode is campaign, give bonus
+            if (mStageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
             {
                 // Calculate the bonus credits to award.
                 if (activeDifficultyProfile.mDifficulty == 1)
                 {
-                    // Story bonus equals a share of the energy collected: 25%, 50% or 100% for
+                    // Campaign bonus equals a share of the energy collected: 25%, 50% or 100% for
                     // difficulty 1, 2 or 3. For example, 400 energy at difficulty 2 gives 200
                     // bonus. Other difficulties leave mBonusCredits unchanged.
                     mBonusCredits = (int)(mCredits * 0.25f);

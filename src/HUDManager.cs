@@ -178,7 +178,7 @@ public class HUDManager : NManager
 		NGUITools.SetActive(mCheckpointLabel.gameObject, mCheckpointCountdown > 0.0f);
 		
 		NStageProfile.NStageMode gmode = GameDirector.GetInstance().mGameInstance.StageMode;
-		if(gmode == NStageProfile.NStageMode.NSTAGE_MODE_MAIN ||
+		if(gmode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN ||
 			gmode == NStageProfile.NStageMode.NSTAGE_MODE_SURVIVAL)
 		{
 			NGUITools.SetActive(mUILabelScore.gameObject, true);

@@ -90,7 +90,7 @@ public class NMenuEndGame : NMenu
 		{
 			nStagePlayerProfile = activePlayerProfile.GetStagePlayerProfile(nextStageIndex);
 		}
-		if (mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_NORMAL)
+		if (mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
 		{
 			bool victory = mGameInstance.Victory;
 			int percentKills = mGameInstance.PercentKills;
@@ -144,17 +144,17 @@ public class NMenuEndGame : NMenu
 				this.mMissionStatusLabel.color = new Color(0f, 0.91764706f, 1f, 1f);
 				// Winning any difficulty unlocks the stage's harder difficulties when either is
 				// still locked, and saves right away.
-				if (currentStagePlayerProfile.IsStageLocked(NStageProfile.NStageDifficultyIndex.NSTAGE_DIFFICULTY_HARD) || currentStagePlayerProfile.IsStageLocked(NStageProfile.NStageDifficultyIndex.NSTAGE_DIFFICULTY_INSANE))
+				if (currentStagePlayerProfile.IsStageLocked(NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_HARD) || currentStagePlayerProfile.IsStageLocked(NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_INSANE))
 				{
-					activePlayerProfile.UnlockStage(currentStagePlayerProfile.StageIndex, NStageProfile.NStageDifficultyIndex.NSTAGE_DIFFICULTY_NONE);
+					activePlayerProfile.UnlockStage(currentStagePlayerProfile.StageIndex, NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_NONE);
 					activePlayerProfile.SaveAll();
 				}
 				// Demo builds never unlock the following stage.
 				if (!NAppProfile.DEMO_MODE)
 				{
-					if (nStagePlayerProfile != null && nStagePlayerProfile.IsStageLocked(NStageProfile.NStageDifficultyIndex.NSTAGE_DIFFICULTY_NORMAL))
+					if (nStagePlayerProfile != null && nStagePlayerProfile.IsStageLocked(NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_NORMAL))
 					{
-						activePlayerProfile.UnlockStage(nStagePlayerProfile.StageIndex, NStageProfile.NStageDifficultyIndex.NSTAGE_DIFFICULTY_NONE);
+						activePlayerProfile.UnlockStage(nStagePlayerProfile.StageIndex, NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_NONE);
 						activePlayerProfile.SaveAll();
 					}
 				}

@@ -96,7 +96,7 @@ public class NMenuPause : NMenu
 		NStagePlayerProfile currentStagePlayerProfile = activePlayerProfile.GetCurrentStagePlayerProfile();
 		GameInstance mGameInstance = GameDirector.GetInstance().mGameInstance;
 		string text = string.Empty;
-		if (mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_NORMAL)
+		if (mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
 		{
 			switch (mGameInstance.Difficulty)
 			{

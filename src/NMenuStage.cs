@@ -197,7 +197,7 @@ public class NMenuStage : NMenu
         NStageProfile definitiveStageProfile = NStageProfile.GetStageProfile(stageProfile.StageIndex);
         NStageDifficultyProfile difficultyProfile = stageProfile.GetStageDifficulty(stageDifficulty);
 
-        if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_NORMAL)
+        if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
         {
             // Difficulty is 1-based: 2 is Hard, 3 is Insane, and any other value is shown as
             // Normal.
@@ -306,7 +306,7 @@ public class NMenuStage : NMenu
         }
 
         // Modes other than normal and survival skip the shared labels and buttons.
-        if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_NORMAL ||
+        if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN ||
             stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_SURVIVAL)
         {
             stageInfo.mLabelEnerjules.text = "Enerjules:\n    " + difficultyProfile.mEnergyCollected;
@@ -402,7 +402,7 @@ public class NMenuStage : NMenu
 
     private void SetAwardsSpritesInfo(NStagePlayerProfile stageProfile, NMenuStageInfo stageInfo)
     {
-        if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_NORMAL)
+        if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
         {
             // Difficulties 1 to 3 map to award slots 0 to 2, so mSpriteAwards needs at least three
             // entries; a null difficulty leaves its sprite unchanged.
@@ -450,7 +450,7 @@ public class NMenuStage : NMenu
     /// </summary>
     private void SetAwardsSpriteBoxes(NStagePlayerProfile stageProfile, NMenuStageBox stageBox)
     {
-        if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_NORMAL)
+        if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
         {
             for (int i = 1; i <= 3; ++i)
             {
@@ -518,7 +518,7 @@ public class NMenuStage : NMenu
             NStagePlayerProfile stageProfile = profile.GetStagePlayerProfile(mActiveStageInfo.mStageIndex);
 
             // Only normal stages cycle difficulty; survival clicks do nothing.
-            if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_NORMAL)
+            if (stageProfile.StageProfile.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
             {
                 int diffIndex = stageProfile.ActiveDifficulty;
 

@@ -49,8 +49,8 @@ public class NStart : MonoBehaviour
         while (mLogoIndex < numLogos)
         {
             // Skips logos meant for another market, and demo-only logos when not in demo mode.
-            // MARKET_NONE means the logo is shown on every market.
-            if (mLogoList[mLogoIndex].mTargetMarket != NPlatform.EnumMarket.MARKET_NONE &&
+            // NPLATFORM_ALL means the logo is shown on every market.
+            if (mLogoList[mLogoIndex].mTargetMarket != NPlatform.NMARKET.NPLATFORM_ALL &&
                 mLogoList[mLogoIndex].mTargetMarket != NPlatform.GetInstance().Market)
             {
                 mLogoIndex++;

@@ -207,9 +207,8 @@ public class PlayerController : NController {
 			mDeathSmokeSystem.gameObject.SetActive(false);
 		}
 		
-		// Weapons and modules are only built in scroller and survival modes. In other modes the
-		// lists stay empty or null.
-		if(Director.mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_SCROLLER || 
+		// Weapons and modules are built in campaign and survival modes.
+		if(Director.mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN || 
 		   Director.mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_SURVIVAL) {
 			// setup weapon system
 			SetupWeapons();
