@@ -254,7 +254,7 @@ public class AudioManager : NManager
     }
     
     // volume - A normalized (0.0f, 1.0f) volume level.
-    public void PlaySoundEffect(AudioClip clip, float volume)
+    public void PlaySoundEffect(AudioClip clip, float volume = 1.0f)
     {
         // Check if we should be muting sound.
         if (SoundEnabled == false)
@@ -271,7 +271,7 @@ public class AudioManager : NManager
     }
     
     // Coroutine only - Play a sound effect after a given amount of time.
-    public void PlayDelayedSoundEffect(float waitTime, AudioClip clip, float volume)
+    public void PlayDelayedSoundEffect(float waitTime, AudioClip clip, float volume = 1.0f)
     {
         // The coroutine runs on this component, so disabling or destroying the manager cancels
         // pending sounds. WaitForSeconds follows Time.timeScale.
@@ -286,7 +286,7 @@ public class AudioManager : NManager
     }
     
     // Playing audio through a persistent audio source.
-    public void PlaySoundSource(AudioSource source, float volume)
+    public void PlaySoundSource(AudioSource source, float volume = 1.0f)
     {
         // A source that is already playing is left alone rather than restarted. A clip that is not
         // ready to play is skipped.

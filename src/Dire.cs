@@ -97,7 +97,7 @@ public class Dire : AIBossController {
         // switches them on.
         for (int i = mTentacleColliders.Count, j = 0; j < i; j++)
         {
-            mTentacleColliders[j].Spawn(NID, this);
+            mTentacleColliders[j].Spawn(NID, this, 0);
         }
 
         SetupTentacles(false, false);
@@ -120,7 +120,7 @@ public class Dire : AIBossController {
         // Difficulty sets back armour, spike speed, move speeds and spike count. An unknown value
         // leaves the inspector defaults and a spike count of zero.
         int stageDifficulty = NAppProfile.GetInstance().CurrentStageDifficulty;
-        if (stageDifficulty == (int)NAppProfile.STAGE_DIFFICULTY.SD_EASY)
+        if (stageDifficulty == (int)NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_NORMAL)
         {
             mBackArmor.mArmor = false;
             mDireSpikeWeapon.mSpeed = 120;
@@ -134,7 +134,7 @@ public class Dire : AIBossController {
             mNumAttackingSpikes = 3;
 
         }
-        else if (stageDifficulty == (int)NAppProfile.STAGE_DIFFICULTY.SD_MEDIUM)
+        else if (stageDifficulty == (int)NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_HARD)
         {
             mBackArmor.mArmor = true;
             mDireSpikeWeapon.mSpeed = 150;
@@ -147,7 +147,7 @@ public class Dire : AIBossController {
             mNumAttackingSpikes = 4;
 
         }
-        else if (stageDifficulty == (int)NAppProfile.STAGE_DIFFICULTY.SD_HARD)
+        else if (stageDifficulty == (int)NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_INSANE)
         {
             mBackArmor.mArmor = true;
             mDireSpikeWeapon.mSpeed = 200;

@@ -52,7 +52,7 @@ public class DireSpike : ProjectileAI
         // A negative wait value presumably means no wait before the live state.
         mStateWait = -1.0f;
 
-        mCollisionTarget.Spawn(NID);
+        mCollisionTarget.Spawn(NID, null);
         mDamageTarget.Spawn(NID, null, 0);
         mParticleSystem.Play();
     }
@@ -171,7 +171,7 @@ public class DireSpike : ProjectileAI
             // Armoured player targets take no damage, and the spike passes through.
             if (damageableTarget != null && !damageableTarget.mArmor)
             {
-                damageableTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, (int)NInventoryWeaponProfile.WEAPON_TYPE.WT_ROCKET);
+                damageableTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, 1);
                 DoExplosion(true);
             }
 

@@ -146,7 +146,7 @@ public class DragonusFlameWeapon : WeaponSystem
 			DamagebleTarget dt = other.GetComponent<DamagebleTarget>() as DamagebleTarget;
 			if (dt != null)
 			{
-				dt.TakeDamage(ParentNID, mDamage, false);
+				dt.TakeDamage(ParentNID, mDamage, false, 1);
 			}
 		}
 	}

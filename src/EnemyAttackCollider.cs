@@ -30,7 +30,7 @@ public class EnemyAttackCollider : NGameObject
             DamagebleTarget damageableTarget = other.GetComponent<DamagebleTarget>();
             if (damageableTarget != null)
             {
-                damageableTarget.TakeDamage(ParentNID, mDamage, false, (int)NInventoryWeaponProfile.WEAPON_TYPE.WT_COLLISION);
+                damageableTarget.TakeDamage(ParentNID, mDamage, false, 1);
             }
         }
 

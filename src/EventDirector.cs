@@ -59,6 +59,7 @@ public class EventDirector : NGameObject {
 		RET_POISON_CLOUD,
 		RET_METEOR,
 		RET_SPIKEBOMB,
+		RET_NONE,	// no event; WaveManager and SurvivalManager skip such neutrals as targets
 	}
 
 	public int mStartingWave = 0;

@@ -349,18 +349,18 @@ public class GameInstance : MonoBehaviour
             if (mStageMode == NStageProfile.NStageMode.NSTAGE_MODE_CAMPAIGN)
             {
                 // Calculate the bonus credits to award.
-                if (activeDifficultyProfile.mDifficulty == 1)
+                if (activeDifficultyProfile.mDifficulty == NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_NORMAL)
                 {
                     // Campaign bonus equals a share of the energy collected: 25%, 50% or 100% for
                     // difficulty 1, 2 or 3. For example, 400 energy at difficulty 2 gives 200
                     // bonus. Other difficulties leave mBonusCredits unchanged.
                     mBonusCredits = (int)(mCredits * 0.25f);
                 }
-                else if (activeDifficultyProfile.mDifficulty == 2)
+                else if (activeDifficultyProfile.mDifficulty == NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_HARD)
                 {
                     mBonusCredits = (int)(mCredits * 0.50f);
                 }
-                else if (activeDifficultyProfile.mDifficulty == 3)
+                else if (activeDifficultyProfile.mDifficulty == NStageDifficultyProfile.NStageDifficulty.NSTAGE_DIFFICULTY_INSANE)
                 {
                     mBonusCredits = mCredits;
                 }

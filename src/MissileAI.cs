@@ -322,7 +322,7 @@ public class MissileAI : ProjectileAI
             return;
         }
 
-        bool otherDestroyed = damageTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, (int)WeaponFactory.DAMAGE_TYPE.DAMAGE_TYPE_ROCKET);
+        bool otherDestroyed = damageTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, 1);
 		if ( otherDestroyed )
 		{		
 			NAppProfile.GetInstance().ActivePlayerProfile.AddTotalMissileDamage( mDamage );

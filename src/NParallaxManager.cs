@@ -27,7 +27,7 @@ public class NParallaxManager : NGameObject
         
         Messenger.AddListener("Start Intro Wait", new Callback(OnStartIntroWait));
         Messenger.AddListener("Start Level", new Callback(OnStartLevel));
-        Messenger.AddListener("End Level", new Callback(OnEndLevel));
+        Messenger.AddListener("Level Ended", new Callback(OnEndLevel));
         Messenger.AddListener("Start Level Scroll", new Callback(OnStartLevelScroll));
         Messenger.AddListener("Stop Level Scroll", new Callback(OnStopLevelScroll));
 
@@ -40,7 +40,7 @@ public class NParallaxManager : NGameObject
     {
         Messenger.RemoveListener("Start Intro Wait", new Callback(OnStartIntroWait));
         Messenger.RemoveListener("Start Level", new Callback(OnStartLevel));
-        Messenger.RemoveListener("End Level", new Callback(OnEndLevel));
+        Messenger.RemoveListener("Level Ended", new Callback(OnEndLevel));
         Messenger.RemoveListener("Start Level Scroll", new Callback(OnStartLevelScroll));
         Messenger.RemoveListener("Stop Level Scroll", new Callback(OnStopLevelScroll));
     }

@@ -119,13 +119,13 @@ public class NeutralController : AIController
 	
 	public override void KilledByPlayer()
 	{
-		// Freighter kills count toward an achievement, while killing a station resets the points
+		// Freighter kills count toward an achievement, while killing a medivac resets the points
 		// multiplier instead.
 		if( mEventType == EventDirector.RandomEventType.RET_FREIGHTER ) // Freighter
 		{
 			NAppProfile.GetInstance().ActivePlayerProfile.AchievementsProfile.UpdateFreigherKills(1);
 		}
-		else if( mEventType == EventDirector.RandomEventType.RET_STATIONKEEPING ) // Station
+		else if( mEventType == EventDirector.RandomEventType.RET_MEDIVAC ) // Medivac
 		{
 			// Wreck the chain
 			GameDirector.GetInstance().mGameInstance.ResetPointsMultiplier();

@@ -300,12 +300,12 @@ public class Pickup : NPoolGameObj
 					else if (mPickupType == PICKUP_TYPES.PICKUP_WEAPON_SECONDARY)
 					{
 						audioManager.PlaySoundEffect(audioManager.mSoundWeaponPickup, 1.0f);
-						mDestination = hudManager.GetWorldPosFromUIPos(hudManager.mWeaponInfos[(int)HUDManager.HUD_WEAPON.HUD_SECONDARY_WEAPON].mGameObject.transform.position);
+						mDestination = hudManager.GetWorldPosFromUIPos(hudManager.mWeaponInfos[(int)WeaponSystem.WeaponType.WEAPON_TYPE_SECONDARY].mGameObject.transform.position);
 					}
 					else if (mPickupType == PICKUP_TYPES.PICKUP_WEAPON_TERTIARY)
 					{
 						audioManager.PlaySoundEffect(audioManager.mSoundWeaponPickup, 1.0f);
-						mDestination = hudManager.GetWorldPosFromUIPos(hudManager.mWeaponInfos[(int)HUDManager.HUD_WEAPON.HUD_TERTIARY_WEAPON].mGameObject.transform.position);
+						mDestination = hudManager.GetWorldPosFromUIPos(hudManager.mWeaponInfos[(int)WeaponSystem.WeaponType.WEAPON_TYPE_TERTIARY].mGameObject.transform.position);
 					}
 					else if (mPickupType == PICKUP_TYPES.PICKUP_SHOCKWAVE)
 					{

@@ -84,7 +84,7 @@ public class PulseAI : ProjectileAI
                 }
                 else
                 {
-                    otherDestroyed = damageTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, (int)WeaponFactory.DAMAGE_TYPE.DAMAGE_TYPE_BULLET);
+                    otherDestroyed = damageTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, 1);
                     // Gun damage is counted only for player shots that destroy their target.
                     if (otherDestroyed && mIsPlayerWeapon)
                     {

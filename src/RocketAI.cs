@@ -71,7 +71,7 @@ public class RocketAI : ProjectileAI
 				}
 				else
 				{
-                	otherDestroyed = damageTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, (int)WeaponFactory.DAMAGE_TYPE.DAMAGE_TYPE_ROCKET);
+                	otherDestroyed = damageTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, 1);
 				}
             }
 

@@ -247,7 +247,7 @@ public class RocketGeneralAI : ProjectileAI
             return;
         }
 
-        bool otherDestroyed = damageTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, (int)WeaponFactory.DAMAGE_TYPE.DAMAGE_TYPE_ROCKET);
+        bool otherDestroyed = damageTarget.TakeDamage(ParentNID, mDamage, mIsPlayerWeapon, 1);
 		// Rocket damage statistics count only player shots that destroy their target.
 		if ( otherDestroyed && mIsPlayerWeapon)
 		{		

@@ -569,7 +569,7 @@ public class SurvivalManager : NManager
 		numControllers = mNeutralControllers.Count;
 		for (int i = 0; i < numControllers; i++)
 		{
-			if (mNeutralControllers[i].mEventType != NeutralController.EventType.EVENT_NONE && mNeutralControllers[i].IsAIStateAlive())
+			if (mNeutralControllers[i].mEventType != EventDirector.RandomEventType.RET_NONE && mNeutralControllers[i].IsAIStateAlive())
 			{
 				tempTarget = mNeutralControllers[i].GetLiveDamageTarget();
 				if (tempTarget != null)

@@ -231,7 +231,7 @@ public class TrainingDirector : NGameObject {
 	void MoveShipIntro()
 	{
 		GameDirector gd = GameDirector.GetInstance();
-		NItemManager nim = gd.NItemManager;
+		ItemManager nim = gd.NItemManager;
 		
 		// Two pickups to collect. The step advances only through AddNotificationCount, after both
 		// are reported by code outside this class.

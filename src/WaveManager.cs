@@ -447,7 +447,7 @@ public class WaveManager : NManager
 		for (int i = 0; i < numControllers; ++i)
 		{
 			// Inert neutrals are never returned as targets.
-			if (mNeutralControllers[i].mEventType != NeutralController.NEUTRAL_TYPE.E_INERTNEUTRAL &&
+			if (mNeutralControllers[i].mEventType != EventDirector.RandomEventType.RET_NONE &&
 					mNeutralControllers[i].IsAIStateAlive())
 			{	
 				target = mNeutralControllers[i].GetLiveDamageTarget();

@@ -144,7 +144,7 @@ public class WeaponAutoMissile : WeaponSystem
 				if(prefab != null)
 				{
 					MissileAI missile = prefab.CachedGameObject.GetComponent<MissileAI>();
-					missile.Spawn(NID, firePos, mDamage, mSpeed, mLifeTime, DAMAGE_AFFECTS.DA_ALIENS, true, damageableTarget);
+					missile.Spawn(NID, firePos, mDamage, mSpeed, mLifeTime, ProjectileAI.DAMAGE_AFFECTS.DA_ALIENS, true, damageableTarget);
 						
 					mFireCooldown = mFireTimer;
 						

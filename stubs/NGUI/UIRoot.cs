@@ -1,0 +1,6 @@
+// Stand-in for NGUI: the root object of a UI hierarchy.
+using UnityEngine;
+
+public class UIRoot : MonoBehaviour
+{
+}

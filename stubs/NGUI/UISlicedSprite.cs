@@ -1,0 +1,4 @@
+// Stand-in for NGUI: a nine-sliced sprite.
+public class UISlicedSprite : UISprite
+{
+}

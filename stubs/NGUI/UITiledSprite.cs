@@ -1,0 +1,4 @@
+// Stand-in for NGUI: a tiled sprite.
+public class UITiledSprite : UISprite
+{
+}

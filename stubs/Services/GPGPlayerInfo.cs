@@ -1,0 +1,6 @@
+// Stand-in for Play Game Services: the signed-in player.
+public class GPGPlayerInfo
+{
+	public string playerId;
+	public string name;
+}

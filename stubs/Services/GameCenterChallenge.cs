@@ -1,0 +1,4 @@
+// Stand-in for Game Center: a score challenge (never raised here; the game only logs one).
+public class GameCenterChallenge
+{
+}

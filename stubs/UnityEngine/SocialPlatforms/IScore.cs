@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: a leaderboard score in the Social API.
+namespace UnityEngine.SocialPlatforms
+{
+	public interface IScore
+	{
+		string leaderboardID { get; set; }
+		long value { get; set; }
+	}
+}

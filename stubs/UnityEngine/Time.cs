@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine: game time, advanced by StandInPlayer.Frame.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float deltaTime { get; internal set; }
+		public static float unscaledDeltaTime { get; internal set; }
+		public static float time { get; internal set; }
+		public static float realtimeSinceStartup { get; internal set; }
+		public static float timeSinceLevelLoad { get { return time - sLevelLoadTime; } }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static int frameCount { get; internal set; }
+		public static float timeScale { get; set; } = 1f;
+
+		internal static float sLevelLoadTime;
+
+		internal static void Reset()
+		{
+			deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = sLevelLoadTime = 0f;
+			fixedDeltaTime = 0.02f; frameCount = 0; timeScale = 1f;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine: a trail drawn behind a moving object.
+namespace UnityEngine
+{
+	public class TrailRenderer : Renderer
+	{
+		public float time = 5f;
+	}
+}
