@@ -69,18 +69,6 @@ public static class MessengerInternal
         }
     }
 
-    /// <summary>
-    /// In REQUIRE_LISTENER mode a message nobody listens to is an error.
-    /// </summary>
-    public static void OnBroadcasting(string eventType, MessengerMode mode)
-    {
-        if (mode == MessengerMode.REQUIRE_LISTENER && !eventTable.ContainsKey(eventType))
-        {
-            throw new BroadcastException(string.Format(
-                "Broadcasting message {0} but no listener found.", eventType));
-        }
-    }
-
     public static BroadcastException CreateBroadcastSignatureException(string eventType)
     {
         return new BroadcastException(string.Format(
