@@ -384,6 +384,11 @@ public class NMenuHangar : NMenu
 				Debug.LogError("Unable to get NInventoryItemInfo for " + itemList[i]);
 				continue;
 			}
+			
+			NMenuInventoryItem inventoryItem = GetFreeInventoryItem();
+			inventoryItem.ActivateItem(itemInfo, playerProfile.GetItemFromInventory(itemList[i]));
+			inventoryItem.SetItemCallback(this.gameObject, "OnInventoryItemClickCallback");
+			invPanel.AttachInventoryItemToGrid(inventoryItem);
 		}
 	}
 	
@@ -402,6 +407,7 @@ public class NMenuHangar : NMenu
 		{
 			mEquippedPanel.ClearAllInventory();
 			mEquippedPanel.SetVehicleItem(vehicleProfile);
+			mEquippedPanel.SetWeaponItem(vehicleProfile.GetEquippedWeaponAt(1));
 			
 			NInventorySkinProfile skinProfile = vehicleProfile.EquippedSkin;
 
@@ -511,8 +517,54 @@ public class NMenuHangar : NMenu
 	{
 	}
 	
+	/// <summary>
+	/// A vehicle becomes the one flown; a weapon, module or paint goes on the shown, owned vehicle
+	/// (weapons and modules in the first free slot) and shows on the model and the equipped panel.
+	/// </summary>
 	private void EquipItem(NInventoryItemProfile itemProfile)
 	{
+		NPlayerProfile playerProfile = NAppProfile.GetInstance().ActivePlayerProfile;
+		NInventoryVehicleProfile vehicleProfile = ActiveVehicleProfile;
+		NInventoryGroupType groupType = itemProfile.ItemInfo.GroupType;
+		
+		if (groupType == NInventoryGroupType.NINVENTORY_GROUP_VEHICLE)
+		{
+			if (playerProfile.SetActiveVehicleProfile(itemProfile.ItemInfo.UniqueName))
+			{
+				SwitchActiveVehicleManager(itemProfile.ItemInfo.UniqueName);
+			}
+		}
+		else if (vehicleProfile != null && groupType == NInventoryGroupType.NINVENTORY_GROUP_WEAPON)
+		{
+			NInventoryWeaponProfile weaponProfile = itemProfile as NInventoryWeaponProfile;
+			if (vehicleProfile.EquipWeaponAt(vehicleProfile.GetEmptyWeaponSlot(), weaponProfile))
+			{
+				mActiveVehicleManager.SetWeaponProfile(weaponProfile, vehicleProfile);
+				mEquippedPanel.SetWeaponItem(weaponProfile);
+			}
+		}
+		else if (vehicleProfile != null && groupType == NInventoryGroupType.NINVENTORY_GROUP_MODULE)
+		{
+			int index = vehicleProfile.GetFreeModuleIndex();
+			if (vehicleProfile.EquipModuleAt(index, itemProfile as NInventoryModuleProfile))
+			{
+				mActiveVehicleManager.SetModuleProfile(itemProfile as NInventoryModuleProfile, vehicleProfile);
+				mEquippedPanel.SetModuleItem(itemProfile, index);
+			}
+		}
+		else if (vehicleProfile != null && groupType == NInventoryGroupType.NINVENTORY_GROUP_SKIN)
+		{
+			if (vehicleProfile.EquipSkin(itemProfile as NInventorySkinProfile))
+			{
+				mActiveVehicleManager.SetSkinProfile(itemProfile.ItemInfo as NInventorySkinInfo, vehicleProfile);
+				mEquippedPanel.SetPaintItem(itemProfile);
+			}
+		}
+		
+		if (mActiveInventoryPanel != null)
+		{
+			mActiveInventoryPanel.Refresh();
+		}
 	}
 	//* End Item/List management
 	
@@ -842,6 +894,7 @@ public class NMenuHangar : NMenu
 						}
 					}
 
+					invItem.Refresh(itemProfile);
 					EquipItem(itemProfile);
 					SetActiveAndOpenInfoPanel(invItem);
 					

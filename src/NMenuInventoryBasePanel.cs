@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Scrolling list of the inventory items of one group (vehicles, weapons, modules or paint): the
 /// items sit in a grid inside a draggable panel. The panel only lays items out; its owner fills it
-/// and the hangar's pool gets the items back on clear.
+/// and the hangar's pool gets the items back on clear. It holds the new hangar's items
+/// (NMenuNewInventoryItem) or the first hangar's (NMenuInventoryItem, pooled by mMenuHangar).
 /// </summary>
 public class NMenuInventoryBasePanel : NMenu
 {
@@ -12,8 +13,10 @@ public class NMenuInventoryBasePanel : NMenu
 
 	public UIDraggablePanel mDragPanel;
 	public UIGrid mGrid;
+	public NMenuHangar mMenuHangar;
 
 	private List<NMenuNewInventoryItem> mInventoryItems = new List<NMenuNewInventoryItem>();
+	private List<NMenuInventoryItem> mHangarItems = new List<NMenuInventoryItem>();
 
 	/// <summary>
 	/// Items attached while the panel was closed are laid out once it shows, starting from the top.
@@ -51,6 +54,13 @@ public class NMenuInventoryBasePanel : NMenu
 		mGrid.Reposition();
 	}
 
+	public void AttachInventoryItemToGrid(NMenuInventoryItem inventoryItem)
+	{
+		inventoryItem.AttachToParent(mGrid.transform);
+		mHangarItems.Add(inventoryItem);
+		mGrid.Reposition();
+	}
+
 	/// <summary>
 	/// Hands every item back to the hangar's pool (freed, parked and hidden) and empties the list.
 	/// An item without a hangar is only freed and hidden.
@@ -77,6 +87,15 @@ public class NMenuInventoryBasePanel : NMenu
 		}
 
 		mInventoryItems.Clear();
+
+		for (int i = 0, count = mHangarItems.Count; i < count; i++)
+		{
+			if (mHangarItems[i] != null)
+			{
+				mMenuHangar.ReturnMenuInventoryItem(mHangarItems[i]);
+			}
+		}
+		mHangarItems.Clear();
 	}
 
 	/// <summary>
@@ -110,6 +129,14 @@ public class NMenuInventoryBasePanel : NMenu
 		{
 			item.SetSelectedState(isSelected);
 		}
+
+		for (int i = 0, count = mHangarItems.Count; i < count; i++)
+		{
+			if (itemInfo != null && mHangarItems[i] != null && mHangarItems[i].ItemInfo == itemInfo)
+			{
+				mHangarItems[i].SetSelectedState(isSelected);
+			}
+		}
 	}
 
 	/// <summary>
@@ -122,6 +149,13 @@ public class NMenuInventoryBasePanel : NMenu
 			if (mInventoryItems[i] != null)
 			{
 				mInventoryItems[i].Refresh(mInventoryItems[i].ItemProfile);
+			}
+		}
+		for (int i = 0, count = mHangarItems.Count; i < count; i++)
+		{
+			if (mHangarItems[i] != null)
+			{
+				mHangarItems[i].Refresh(mHangarItems[i].ItemProfile);
 			}
 		}
 
