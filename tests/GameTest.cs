@@ -40,6 +40,26 @@ public abstract class GameTest : IDisposable
 		SetStatic(typeof(NStageProfile), "mStageProfiles", null);
 		NAppProfile.DEMO_MODE = false;
 		MessengerInternal.eventTable.Clear();
+		foreach (Type service in new Type[] { typeof(GPGManager), typeof(GameCenterManager), typeof(GoogleIABManager),
+			typeof(GameCenterBinding), typeof(PlayGameServices), typeof(GoogleIAB) })
+		{
+			ResetStatics(service);
+		}
+	}
+
+	/// <summary>
+	/// A service stand-in keeps its events and what it was told in statics; a new run starts with
+	/// none of them.
+	/// </summary>
+	static void ResetStatics(Type type)
+	{
+		foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (f.IsLiteral) continue;
+			if (f.GetValue(null) is System.Collections.IDictionary) ((System.Collections.IDictionary)f.GetValue(null)).Clear();
+			else if (f.GetValue(null) is System.Collections.IList) ((System.Collections.IList)f.GetValue(null)).Clear();
+			else if (!f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+		}
 	}
 
 	/// <summary>Clears a private static singleton so the next test starts without it.</summary>
