@@ -101,6 +101,13 @@ public class NMenuOptions : NMenu
         RefreshFromProfile();
     }
 
+    // callback from UIButton
+    public void OnSwitchProfileButton()
+    {
+        NMenuManager.GetInstance().PlayMenuButtonConfirm();
+        NAppProfile.GetInstance().UserSelectsOptionsSwitchProfile();
+    }
+
     // callback from UISlider
     public void OnSoundSliderChange(float stepValue)
     {
