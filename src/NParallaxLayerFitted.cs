@@ -59,7 +59,7 @@ public class NParallaxLayerFitted : NParallaxLayer
             }
             
             mOrderedTiles[0].ScrollPosition = pos;
-            mOrderedTiles[0].Tick();
+            mOrderedTiles[0].Tick(mLeftEdge, mRightEdge);
             
             for(int i = 1; i < mTileCount; ++i)
             {
@@ -67,7 +67,7 @@ public class NParallaxLayerFitted : NParallaxLayer
                 // Each following tile starts where the previous one ends, so widths set the layout
                 // rather than scene positions.
                 mOrderedTiles[i].ScrollPosition = pos + mOrderedTiles[i - 1].TileWidth;
-                mOrderedTiles[i].Tick();
+                mOrderedTiles[i].Tick(mLeftEdge, mRightEdge);
             }
         }
     }

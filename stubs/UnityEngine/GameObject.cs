@@ -7,7 +7,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> mComponents = new List<Component>();
-		internal bool mActive = true, mKeep, mDying;
+		internal bool mActive = true, mKeep, mDying, mAsset; // mAsset: a prefab registered as a resource (never awakes)
 		Transform mTransform;
 
 		public string tag = "Untagged";
@@ -46,7 +46,7 @@ namespace UnityEngine
 			if (mActive == value) return;
 			bool before = activeInHierarchy;
 			mActive = value;
-			if (before != activeInHierarchy) ActiveChanged(!before);
+			if (before != activeInHierarchy && !mAsset) ActiveChanged(!before);
 		}
 
 		// Runs Awake / OnEnable / OnDisable through the tree whose active-in-hierarchy state just changed.
@@ -79,7 +79,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(t, true);
 			Attach(c);
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb != null && activeInHierarchy)
+			if (mb != null && activeInHierarchy && !mAsset)
 			{
 				mb.RunAwake();
 				if (mb && mb.enabled) mb.Call("OnEnable");
@@ -90,7 +90,7 @@ namespace UnityEngine
 		{
 			c.mGameObject = this;
 			mComponents.Add(c);
-			if (c is MonoBehaviour) StandInPlayer.sBehaviours.Add((MonoBehaviour)c);
+			if (c is MonoBehaviour && !mAsset) StandInPlayer.sBehaviours.Add((MonoBehaviour)c);
 		}
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }

@@ -46,6 +46,7 @@ namespace UnityEngine
 			foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
 			{
 				sObjects.Remove(t.gameObject);
+				t.gameObject.mAsset = true;
 				foreach (Component c in t.gameObject.mComponents) if (c is MonoBehaviour) sBehaviours.Remove((MonoBehaviour)c);
 			}
 		}
