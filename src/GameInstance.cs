@@ -200,8 +200,8 @@ public class GameInstance : MonoBehaviour
                 NStageDifficultyProfile difficultyProfile = mStageProfile.GetStageDifficulty(difficulty);
                 if (difficultyProfile != null)
                 {
-                    // Most of these fields keep the best value seen across runs, but HighScore
-                    // takes this run's total directly.
+                    // Each field keeps the best value seen across runs; the HighScore setter keeps
+                    // the higher score itself.
                     difficultyProfile.mPercentKills = Mathf.Max(PercentKills, difficultyProfile.mPercentKills);
                     difficultyProfile.mEnergyCollected = Mathf.Max(mCredits + mBonusCredits, difficultyProfile.mEnergyCollected);
                     difficultyProfile.mMaxPointsMultiplier = Mathf.Max(mPointsMultiplierHighest, difficultyProfile.mMaxPointsMultiplier);
@@ -213,6 +213,8 @@ public class GameInstance : MonoBehaviour
                     {
                         difficultyProfile.mStageStatus = NStageDifficultyProfile.StageStatus.STAGE_STATUS_COMPLETED;
                     }
+                    // The objectives count this session's results too (both modes), before the save.
+                    activeProfile.ObjectivesProfile.OnCompleteStage(activeProfile, mStageProfile, difficultyProfile, this);
                     Debug.Log("GameInstance::SaveToProfile SAVING PROFILE");
                     activeProfile.SaveAll();
                 }
