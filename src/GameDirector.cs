@@ -36,6 +36,7 @@ public class GameDirector : MonoBehaviour
     private WaveManager             mWaveManager;
     private SurvivalManager         mSurvivalManager;
     private NControllerManager      mControllerManager;
+    private TrainingDirector        mTrainingDirector;
     private List<NManager>          mManagers;
 
     public GameInstance mGameInstance;
@@ -146,6 +147,11 @@ public class GameDirector : MonoBehaviour
     public NControllerManager ControllerManager
     {
         get { return mControllerManager; }
+    }
+
+    public TrainingDirector NTrainingDirector
+    {
+        get { return mTrainingDirector; }
     }
 
     public DamagebleTarget GetClosestAIDamageTarget( Vector3 inPos, float maxRange )
@@ -605,6 +611,11 @@ public class GameDirector : MonoBehaviour
             {
                 mEventDirector.Tick( );        // event director must always tick near the start
             }
+
+            if ( mTrainingDirector != null )
+            {
+                mTrainingDirector.Tick( );
+            }
         }
         else if ( mState == GAMESTATE.GS_ENDED )
         {
@@ -719,6 +730,12 @@ public class GameDirector : MonoBehaviour
         else if ( mGameInstance.StageMode == NStageProfile.NStageMode.NSTAGE_MODE_SURVIVAL )
         {
             mSurvivalManager.StartLevel( );
+        }
+
+        // A training scene's director takes over the player's input once the player is in.
+        if ( mTrainingDirector != null )
+        {
+            mTrainingDirector.Spawn( 0u );
         }
 
         Messenger.Broadcast( "Start Level" );
@@ -1196,6 +1213,12 @@ public class GameDirector : MonoBehaviour
         if ( obj != null )
         {
             mControllerManager = obj.GetComponent<NControllerManager>( );
+        }
+
+        obj = GameObject.Find( "TrainingDirector" );
+        if ( obj != null )
+        {
+            mTrainingDirector = obj.GetComponent<TrainingDirector>( );
         }
     }
 

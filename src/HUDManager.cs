@@ -42,6 +42,8 @@ public class HUDManager : NManager
 	public UILabel mUILabelPointsMultiplier = null;
 	
 	public HUDTouchTarget mHUDTouchTarget = null;
+	public DPadLogic mDPad = null;
+	public ButtonInputLogic mButtonInput = null;
 	
 	[System.Serializable]
 	public class HUDWeaponInfo
@@ -546,6 +548,16 @@ public class HUDManager : NManager
 		mUILabelCredits.text = newValue.ToString();
 	}
 	
+	// callback from the fire button's NButtonMessage, on press and on release
+	public void OnFireButton(GameObject button)
+	{
+		PlayerController player = GameDirector.GetInstance().Player;
+		if(player != null)
+		{
+			player.OnPrimaryFire(button.GetComponent<NButtonMessage>().mPressed);
+		}
+	}
+	
 	public void OnWeaponButtonPrimary()
 	{
 		PlayerController player = GameDirector.GetInstance().Player;
@@ -933,6 +945,14 @@ public class HUDManager : NManager
 	
 	public void OnObjectivesOpenButton()
 	{
+		GameDirector gd = GameDirector.GetInstance();
+		gd.NAudioManager.PlayMenuButtonConfirm();
+		
+		// Opening the objectives closes the pause menu, which must leave the game paused.
+		OpenMenu("NMenuObjectives", true);
+		
+		NMenuPause nmPause = GetRootChildMenu("NMenuPause") as NMenuPause;
+		nmPause.mUnpauseWhenClosed = false;
 	}
 	
 	public void OnObjectivesCloseButton()

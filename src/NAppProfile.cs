@@ -330,6 +330,10 @@ public class NAppProfile : MonoBehaviour
 								else if (NPlatform.GetInstance().Market == NPlatform.NMARKET.NPLATFORM_GOOGLEPLAY) {
 									mSocial =  new NSocialPrimeGP();
 								}
+								else {
+									// other markets use the engine's own Social API
+									mSocial =  new NSocialUnity();
+								}
 						}
 				}
 
@@ -473,6 +477,11 @@ public class NAppProfile : MonoBehaviour
 						// Automatically create a single profile for testing if no player profiles exist
 			                mPlayerProfileManager.EditorCreateFirstProfile();
 				}
+
+				// Tie the loaded profile to a player already signed in, else start signing in: the
+				// answer ties it then.
+				if (mSocial.UserAuthenticated) SocialUserAuthenticationCallback();
+				else mSocial.AuthenticateLocalPlayer();
 
 				// Setup Store Kit if not already done
 				if (mStoreKit == null)

@@ -258,9 +258,9 @@ using System.Collections.Generic;
         private void authenticationSucceededEvent(string param)
         {
             UnityEngine.Debug.Log("authenticationSucceededEvent: " + param);
-            // Only this handler sets the flag, and the failure handler below broadcasts without
-            // it.
-            mAuthenticationFinished = true;
+            // Only this handler sets the flag (and tells the app profile), and the failure handler
+            // below broadcasts without it.
+            NotifyAuthenticationFinished();
 
             Messenger.Broadcast("SocialUserStatus");
         }

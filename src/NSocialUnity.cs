@@ -70,15 +70,20 @@ public class NSocialUnity : NSocial
         UnityEngine.Social.ShowAchievementsUI();
     }
 
+    // Unlocking is reporting full progress.
+    public override void UnlockAchievement(string achievementID) {
+        ReportAchievement(achievementID, 100.0);
+    }
+
     public override void ReportAchievement(string achievementID, double percent) {
         Debug.Log ("Reporting achievement " + achievementID + " at " + percent);
         UnityEngine.SocialPlatforms.IAchievement achievement = UnityEngine.Social.CreateAchievement();
         achievement.id = achievementID;
         achievement.percentCompleted = percent;
-        achievement.ReportProgress(ProcessAchievementReported);
+        achievement.ReportProgress(bSuccess => ProcessAchievementReported(achievementID, bSuccess));
     }
 
-    private void ProcessAchievementReported (bool bSuccess) {
+    private void ProcessAchievementReported (string achievementID, bool bSuccess) {
         Debug.Log (bSuccess ? "Reported achievement successfully" : "Failed to report achievement");
 
         NPlayerProfile profile = NAppProfile.GetInstance().ActivePlayerProfile;
@@ -87,9 +92,8 @@ public class NSocialUnity : NSocial
             NAchievementsProfile achievements = profile.AchievementsProfile;
             if (achievements != null)
             {
-                // As with scores, only the outcome reaches the achievements profile, with an empty
-                // ID.
-                achievements.AchievementUploadCallback(string.Empty, bSuccess);
+                // The ID reported is kept with the answer, so the achievement is marked uploaded.
+                achievements.AchievementUploadCallback(achievementID, bSuccess);
             }
         }
     }

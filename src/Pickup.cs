@@ -100,6 +100,10 @@ public class Pickup : NPoolGameObj
 			if (IsEnerjule == true)
 			{
 				gameDirector.mGameInstance.AddEJGameCollected((int)mGeneralValue);
+				if (gameDirector.NTrainingDirector != null)
+				{
+					gameDirector.NTrainingDirector.OnEJPickedUp();
+				}
 			}
 			else if (mPickupType == PICKUP_TYPES.PICKUP_MULTIPLIER)
 			{
@@ -273,6 +277,16 @@ public class Pickup : NPoolGameObj
 				break;
 			}
 
+			case PICKUP_TYPES.PICKUP_TRAINING:
+			{
+				// Training orbs are counted by the training step that laid them out.
+				if (gameDirector.NTrainingDirector != null)
+				{
+					gameDirector.NTrainingDirector.AddNotificationCount();
+				}
+				break;
+			}
+
 			case PICKUP_TYPES.PICKUP_SHIELD:
 			{
 				// Shield is applied immediately and the pickup is destroyed the same frame, with
@@ -319,7 +333,7 @@ public class Pickup : NPoolGameObj
 				break;
 			}
 
-			// Includes NONE, TRAINING and the ammo types, which have no handler and are destroyed
+			// Includes NONE and the ammo types, which have no handler and are destroyed
 			// with only this warning.
 			default:
 			{

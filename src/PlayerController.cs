@@ -846,6 +846,8 @@ public class PlayerController : NController {
 		
 		bool bDisableWeaponNoTouch = true;
 		if(mInputControlAllowed) {
+			// tilt and the HUD pads steer when the options select them; touches then only fire
+			SteerFromInputType();
 			if(Input.touchCount > 0) {
 				// check for movement area (X + 10 from controller)
 				Vector3 checkPoint = transform.position;
@@ -952,6 +954,11 @@ public class PlayerController : NController {
 	 */
 	protected void CalculateTouchMovement(Touch touch) {
 		
+		// finger drags steer only when the options select touch steering
+		if(NAppProfile.GetInstance().InputType != NAppProfile.STEERING_INPUT_TYPE.INPUT_TOUCH) {
+			return;
+		}
+		
 		// Touch deltas are divided by screen size, so a swipe of the same fraction of the screen
 		// gives the same thrust on any resolution.
 		float xDist = touch.deltaPosition.x / Screen.width;
@@ -969,6 +976,28 @@ public class PlayerController : NController {
 			float xThrust = (xDist * sensitivity) * GameDirector.TOUCH_SENSITIVITY_MAGIC * calibration;
 			float yThrust = (yDist * sensitivity) * GameDirector.TOUCH_SENSITIVITY_MAGIC * calibration;
 			MoveShip(xThrust, yThrust);
+		}
+	}
+	/**
+	 * Tilt and d-pad steering
+	 */
+	protected void SteerFromInputType() {
+		NAppProfile profile = NAppProfile.GetInstance();
+		float dt = Time.deltaTime;
+		if(profile.InputType == NAppProfile.STEERING_INPUT_TYPE.INPUT_TILT) {
+			// the director keeps the calibrated, smoothed forward tilt; full tilt at the default
+			// sensitivity 0.5 climbs 150 a second, as the vertical key does
+			MoveShip(0, GameDirector.mInputAccelerationZ * profile.InputTiltSensitivity * 300.0f * dt);
+		}
+		else if(profile.InputType == NAppProfile.STEERING_INPUT_TYPE.INPUT_DPAD) {
+			// the pads' offsets steer at the speeds of the direction keys
+			HUDManager hud = GameDirector.GetInstance().NHUD;
+			if(hud.mDPad != null && hud.mDPad.IsPressed) {
+				MoveShip(hud.mDPad.OffsetDir.x * 100.0f * dt, hud.mDPad.OffsetDir.y * 150.0f * dt);
+			}
+			if(hud.mButtonInput != null && hud.mButtonInput.IsPressed) {
+				MoveShip(0, hud.mButtonInput.OffsetDir.y * 150.0f * dt);
+			}
 		}
 	}
 	protected void MoveShip(float xThrust, float yThrust) {

@@ -413,6 +413,9 @@ public class TrainingDirector : NGameObject {
 			mNotificationCounts++;
 			if (mNotificationCounts >= mRequiredCount)
 			{
+				// The next step asks for nothing until its text is done, so stray kills cannot
+				// skip it.
+				mRequiredCount = 0;
 				NextTrainingItem();
 			}
 		}

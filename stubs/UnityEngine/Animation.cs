@@ -93,8 +93,22 @@ namespace UnityEngine
 
 		internal override void Tick(float dt)
 		{
-			foreach (AnimationState s in States.ToArray()) if (s.enabled && Advance(s, dt)) Halt(s);
-			foreach (AnimationState s in mClones.ToArray()) if (Advance(s, dt)) mClones.Remove(s);
+			foreach (AnimationState s in States.ToArray())
+			{
+				if (!s.enabled) continue;
+				float from = s.time;
+				bool end = Advance(s, dt);
+				float to = s.time;
+				if (end) Halt(s);
+				Fire(s, from, to, end);
+			}
+			foreach (AnimationState s in mClones.ToArray())
+			{
+				float from = s.time;
+				bool end = Advance(s, dt);
+				if (end) mClones.Remove(s);
+				Fire(s, from, s.time, end);
+			}
 			foreach (AnimationState q in mQueued.ToArray())
 			{
 				if (States.Exists(s => s.enabled && s.layer == q.layer) || mClones.Exists(s => s.layer == q.layer)) continue;
@@ -102,6 +116,19 @@ namespace UnityEngine
 				q.enabled = true;
 				mClones.Add(q);
 			}
+		}
+		// Sends the clip's events whose time playback passed from "from" to "to" (those past the end when it ended).
+		void Fire(AnimationState s, float from, float to, bool end)
+		{
+			if (s.clip == null || s.speed <= 0f) return;
+			WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+			float len = s.length;
+			foreach (AnimationEvent e in s.clip.mEvents.ToArray())
+				if ((w == WrapMode.Loop || w == WrapMode.PingPong) && len > 0f)
+				{
+					for (float t = e.time + Mathf.Floor(from / len) * len; t < to; t += len) if (t >= from) gameObject.SendMessage(e.functionName);
+				}
+				else if (e.time >= from && (e.time < to || end)) gameObject.SendMessage(e.functionName);
 		}
 		// Moves the state on; true when it has come to its end and stops.
 		bool Advance(AnimationState s, float dt)

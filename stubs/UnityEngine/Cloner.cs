@@ -61,7 +61,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serialized(f.FieldType))
-						f.SetValue(dst, Copy(f.GetValue(src), map, depth));
+						f.SetValue(dst, Copy(f.GetValue(src), map, depth) ?? (f.FieldType == typeof(string) ? "" : null)); // Unity's serializer keeps no null string
 		}
 
 		// The kinds of field Unity's serializer keeps.

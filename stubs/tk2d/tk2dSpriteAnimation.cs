@@ -1,4 +1,5 @@
 // Stand-in for 2D Toolkit: the clip library an animated sprite plays from.
+[System.Serializable]
 public class tk2dSpriteAnimation
 {
 	public tk2dSpriteAnimationClip[] clips = new tk2dSpriteAnimationClip[0];

@@ -1,4 +1,5 @@
 // Stand-in for 2D Toolkit: an animation clip (name, frames, frames per second, wrap mode).
+[System.Serializable]
 public class tk2dSpriteAnimationClip
 {
 	public enum WrapMode { Loop, PingPong, Once }

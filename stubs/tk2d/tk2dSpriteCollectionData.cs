@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit: a sprite collection, the names and world sizes of its sprites.
 using UnityEngine;
 
+[System.Serializable]
 public class tk2dSpriteCollectionData
 {
 	public string[] spriteNames = new string[0];
