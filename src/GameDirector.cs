@@ -1158,7 +1158,7 @@ public class GameDirector : MonoBehaviour
         }
 
 
-        // List order is the tick, initialise and shutdown order: audio, wave, survival, item, HUD.
+        // List order is the tick, initialise and shutdown order: audio, wave, AI, survival, item, HUD.
         // The controller manager is not in the list and is never ticked.
         mManagers = new List<NManager>( );
 
@@ -1180,6 +1180,11 @@ public class GameDirector : MonoBehaviour
             {
                 mManagers.Add(mWaveManager);
             }
+        }
+        obj = GameObject.Find( "AIDirector" );
+        if ( obj != null && obj.GetComponent<AIDirector>( ) != null )
+        {
+            mManagers.Add( obj.GetComponent<AIDirector>( ) );
         }
         obj = GameObject.Find( "SurvivalManager" );
         if ( obj != null )

@@ -162,8 +162,7 @@ public class ItemManager : NManager
 			}
 		}
 
-		// An unknown type returns an empty name; pickups are only matched once the level start has
-		// set the pickup count.
+		// An unknown type returns an empty name.
 		return string.Empty;
 	}
 
@@ -186,6 +185,7 @@ public class ItemManager : NManager
     public override void NInitialize()
     {
         base.NInitialize();
+        mNumPickups = mPickUpInfos.Count;
 
         // Each pickup is pooled once here; names already in the pool are skipped so shared prefabs
         // are not instantiated twice.

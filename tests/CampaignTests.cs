@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,10 +13,8 @@ public class StageScene
 	public const string Alien = "Prefab/Aliens/PFScreemer", Gunner = "Prefab/Aliens/PFGunner", Boss = "Prefab/Aliens/PFBoss", Energy = "Prefab/Items/PFPickupEnergySmall";
 	public GameDirector Director;
 	public HUDManager HUD;
-	public WaveManager Waves;
 	public EventDirector Events;
 	public ItemManager Items;
-	public JetAttackController Jet;
 	public CinematicIntro Intro;
 	public NMenu EndGame;
 
@@ -95,12 +93,11 @@ public class StageScene
 			Prefab(fx, go => { Anim(go, "ExplosionSmall"); Add<FXExplosion>(go); });
 		Prefab("Prefab/HUD/PFReticule", go => Add<Reticule>(go));
 		Prefab("Prefab/Weapons/PFScreenBlast", go => Add<ScreenblastAI>(go));
-		Pickup("Prefab/Items/PFPickupShockwave", global::Pickup.PICKUP_TYPES.PICKUP_SHOCKWAVE, 1);
-		Pickup("Prefab/Items/PFPickupMultiplier", global::Pickup.PICKUP_TYPES.PICKUP_MULTIPLIER, 1);
-		Pickup("Prefab/Items/PFPickupWeaponSecondary", global::Pickup.PICKUP_TYPES.PICKUP_WEAPON_SECONDARY, 1);
-		Pickup("Prefab/Items/PFPickupWeaponTertiary", global::Pickup.PICKUP_TYPES.PICKUP_WEAPON_TERTIARY, 1);
-		Pickup("Prefab/Items/PFPickupShield", global::Pickup.PICKUP_TYPES.PICKUP_SHIELD, 1);
-		Pickup(Energy, global::Pickup.PICKUP_TYPES.PICKUP_ENERGY_SMALL, 25);
+		foreach (string item in new[] { "SHOCKWAVE", "MULTIPLIER", "WEAPON_SECONDARY", "WEAPON_TERTIARY", "SHIELD", "ENERGY_SMALL" })
+		{
+			string name = string.Concat(Array.ConvertAll(item.Split('_'), w => w[0] + w.Substring(1).ToLower()));
+			Pickup("Prefab/Items/PFPickup" + name, (Pickup.PICKUP_TYPES)Enum.Parse(typeof(Pickup.PICKUP_TYPES), "PICKUP_" + item), item == "ENERGY_SMALL" ? 25 : 1);
+		}
 		Prefab("Prefab/Weapons/PFPulse", go => { Box(go, 4f); Add<PulseAI>(go); });
 		Prefab("Prefab/Vehicles/Jet/Weapons/PFJetWeaponPulseCannon", go =>
 		{
@@ -135,6 +132,23 @@ public class StageScene
 			Add<BoxCollider>(beam, b => { b.size = new Vector3(240, 6, 20); b.isTrigger = true; });
 			Add<LaserBeamAI>(beam);
 			Add<WeaponLaser>(go, w => { w.mBeamTransform = beam.transform; w.mBeamTimeOn = 1f; w.mBeamTimeOff = 0.2f; w.mFireTimer = 0.5f; w.mPickupSprite = "AmmoLaser"; });
+		});
+		// The heli: its weapon slot turned so that the weapons' down points ahead.
+		Prefab("Prefab/Vehicles/Heli/PFHeli", go =>
+		{
+			GameObject slot = Go("WeaponSlot", go);
+			slot.transform.localRotation = Quaternion.Euler(0, 0, 90);
+			Target(go, "PlayerTarget", 2, 0, 8f);
+			Add<HeliController>(go, h => { h.mVehicleMesh = Go("Mesh", go); h.mWeaponSlot = slot.transform; h.mShieldTransform = go.transform; h.mDeathTimer = 1f; h.mMinWorldWidth = -130; h.mMaxWorldWidth = 130; h.mMinWorldHeight = -80; h.mMaxWorldHeight = 90; });
+		});
+		Prefab("Prefab/Vehicles/Heli/Weapons/PFHeliMiniGun", go => Add<HeliMiniGun>(go, w => { w.mGunTransform = go.transform; w.mProjectilePrefab = "Prefab/Weapons/PFPulse"; w.mMaxProjectilePoolCount = 4; w.mFireTimer = 0.1f; w.mSpeed = 300; w.mLifeTime = 1f; }));
+		Prefab("Prefab/Weapons/PFHeliRocket", go => { Box(go, 30f); Add<RocketGeneralAI>(go, r => { r.mRotationRate = 5; r.mExplosionAnimation = "Prefab/FX/PFExplosion"; }); });
+		Prefab("Prefab/Vehicles/Heli/Weapons/PFHeliRocketLauncher", go => Add<HeliRocketLauncher>(go, w => { w.mProjectilePrefab = "Prefab/Weapons/PFHeliRocket"; w.mMaxProjectilePoolCount = 2; w.mFireTimer = 0.5f; w.mSpeed = 150; w.mLifeTime = 2f; }));
+		Prefab("Prefab/Vehicles/Heli/Weapons/PFHeliFlameThrower", go =>
+		{
+			GameObject flame = Go("Flame", go);
+			Box(flame, 1f);
+			Add<HeliFlameThrower>(go, w => { w.mParticleSystem = Add<ParticleSystem>(go); w.mFlameCollider = Add<HeliFlameCollider>(flame); });
 		});
 		// An alien that flies left across the screen; its part drops an item on every kill.
 		Prefab(Alien, go =>
@@ -182,15 +196,25 @@ public class StageScene
 		StandInPlayer.Frame(1.0f / 30.0f);
 	}
 
-	/// <summary>Buys the named weapons into the active profile and equips them in slots 2 and up, as the hangar does.</summary>
-	public void Equip(params string[] weapons)
+	/// <summary>As the hangar leaves the profile: the vehicle bought (with its default skin) and flown, the weapons bought into its free slots.</summary>
+	public void Equip(string vehicle, params string[] weapons)
 	{
 		NPlayerProfile profile = NAppProfile.GetInstance().ActivePlayerProfile;
-		for (int i = 0; i < weapons.Length; i++)
+		NInventoryManager shop = NInventoryManager.GetInstance();
+		if (profile.GetItemFromInventory(vehicle) == null)
 		{
-			NInventoryWeaponProfile w = (NInventoryWeaponProfile)NInventoryManager.GetInstance().CreateInventoryItemProfile(weapons[i]);
+			NInventoryVehicleProfile v = (NInventoryVehicleProfile)shop.CreateInventoryItemProfile(vehicle);
+			NInventorySkinProfile skin = (NInventorySkinProfile)shop.CreateInventoryItemProfile(v.VehicleInfo.DefaultSkinName);
+			profile.AddItemToInventory(v);
+			profile.AddItemToInventory(skin);
+			v.EquipSkin(skin);
+			profile.SetActiveVehicleProfile(vehicle);
+		}
+		foreach (string weapon in weapons)
+		{
+			NInventoryWeaponProfile w = (NInventoryWeaponProfile)shop.CreateInventoryItemProfile(weapon);
 			profile.AddItemToInventory(w);
-			profile.ActiveVehicleProfile.EquipWeaponAt(i + 2, w);
+			profile.ActiveVehicleProfile.EquipWeaponAt(profile.ActiveVehicleProfile.GetEmptyWeaponSlot(), w);
 		}
 	}
 
@@ -212,20 +236,29 @@ public class StageScene
 		Add<AudioManager>(Go("PFAudioManager", scene));
 		GameObject spawnPoint = Go("SpawnPoint", scene);
 		spawnPoint.transform.position = new Vector3(100, 0, GameDirector.ENEMY_Z);
-		Waves = Add<WaveManager>(Go("WaveManager", scene), w =>
+		Add<WaveManager>(Go("WaveManager", scene), w =>
 		{
 			w.mSpawnPoints.Add(Add<NSpawnPoint>(spawnPoint));
-			w.mPrefabPreinstances.Add(new WaveManager.PrefabPreinstance { resType = Alien, numInstances = 2 });
 			for (int i = 0; i < waves.Length; i++)
+			{
+				w.mPrefabPreinstances.Add(new WaveManager.PrefabPreinstance { resType = waves[i].enemy, numInstances = waves[i].count });
 				w.mWaves.Add(new WaveManager.WaveInfo { waveIndex = i, enemyType = waves[i].enemy, maxEnemies = waves[i].count, spawnRate = 1f, moveSpeedScale = 1f, mSpawnPoint = 1 });
+			}
 		});
+		Add<AIDirector>(Go("AIDirector", scene), a => a.mSpawnPoints.Add(spawnPoint.GetComponent<NSpawnPoint>()));
 		Events = Add<EventDirector>(Go("EventDirector", scene), e =>
 		{
 			e.mDebugSimpleWave = false;
 			for (int i = 0; i < waves.Length; i++)
 				e.mEvents.Add(new EventDirector.EventWaveInfo { mWaveID = i, mWaitUntilWaveComplete = true, mNextWaveWaitTime = 5f, mEventType = waves[i].enemy == Boss ? EventDirector.EventType.EWT_BOSS : EventDirector.EventType.EWT_NORMAL });
 		});
-		Items = Add<ItemManager>(Go("PFItemManager", scene), m => m.mPickUpInfos.Add(new ItemManager.PickUpInfo { mPickupType = global::Pickup.PICKUP_TYPES.PICKUP_ENERGY_SMALL, mPickUpName = Energy, mEnabled = true, mRollValue = 5, mRollChance = 100, mNumPool = 1 }));
+		// Kills drop energy (roll 5); the other pickups (roll 50) come only when asked for.
+		Items = Add<ItemManager>(Go("PFItemManager", scene), m =>
+		{
+			foreach (var p in new[] { (global::Pickup.PICKUP_TYPES.PICKUP_ENERGY_SMALL, Energy, 5), (global::Pickup.PICKUP_TYPES.PICKUP_MULTIPLIER, "Prefab/Items/PFPickupMultiplier", 50),
+				(global::Pickup.PICKUP_TYPES.PICKUP_WEAPON_SECONDARY, "Prefab/Items/PFPickupWeaponSecondary", 50), (global::Pickup.PICKUP_TYPES.PICKUP_WEAPON_TERTIARY, "Prefab/Items/PFPickupWeaponTertiary", 50) })
+				m.mPickUpInfos.Add(new ItemManager.PickUpInfo { mPickupType = p.Item1, mPickUpName = p.Item2, mEnabled = true, mRollValue = p.Item3, mRollChance = 100, mNumPool = 1 });
+		});
 		BuildHUD(scene, ui);
 		BuildJet(scene);
 
@@ -237,13 +270,6 @@ public class StageScene
 		scene.SetActive(true);
 	}
 
-	static UILabel Label(GameObject parent, string name) { return Add<UILabel>(Go(name, parent)); }
-	static NUISliderAnimate Slider(GameObject parent, string name)
-	{
-		GameObject go = Go(name, parent);
-		return Add<NUISliderAnimate>(go, n => n.mSlider = Add<UISlider>(go));
-	}
-
 	void BuildHUD(GameObject scene, Camera ui)
 	{
 		GameObject hud = Go("HUDManager", scene);
@@ -253,7 +279,7 @@ public class StageScene
 		{
 			c.mBarTop = Add<UITiledSprite>(Go("BarTop", introGo));
 			c.mBarBottom = Add<UITiledSprite>(Go("BarBottom", introGo));
-			c.mStageName = Label(introGo, "StageName");
+			c.mStageName = Add<UILabel>(Go("StageName", introGo));
 			c.mBarFadeTime = 0.5f; c.mNameFadeTime = 1f; c.mBarTopStart = 80; c.mBarBottomStart = -80;
 		});
 		GameObject menuRoot = Go("MenuRoot", hud);
@@ -269,8 +295,7 @@ public class StageScene
 		HUDTouchTarget touchTarget = Add<HUDTouchTarget>(touch, t => { t.mUISpriteCircle = Add<UISprite>(Go("Circle", touch)); t.mUISpriteArrows = Add<UISprite>(Go("Arrows", touch)); });
 		GameObject popup = Go("AchievementPopup", hud);
 		Add<Animation>(popup);
-		NAchievementPopup achievements = Add<NAchievementPopup>(popup, p => p.mNameLabel = Label(popup, "Name"));
-		GameObject warning = Go("Warning", hud);
+		NAchievementPopup achievements = Add<NAchievementPopup>(popup, p => p.mNameLabel = Add<UILabel>(Go("Name", popup)));
 		HUD = Add<HUDManager>(hud, h =>
 		{
 			h.mCinematicIntro = Intro;
@@ -279,26 +304,12 @@ public class StageScene
 			h.mAchievementPopup = achievements;
 			h.mReticulePrefab = "Prefab/HUD/PFReticule";
 			h.mNumPoolReticules = 1;
-			h.mUILabelScore = Label(hud, "Score");
-			h.mUILabelCredits = Label(hud, "Credits");
-			h.mUILabelFPS = Label(hud, "FPS");
-			h.mUILabelShield = Label(hud, "Shield");
-			h.mUILabelArmor = Label(hud, "Armor");
-			h.mUILabelPointsMultiplier = Label(hud, "Multiplier");
-			h.mUILabelShockwave = Label(hud, "ShockwaveCount");
-			h.mCheckpointLabel = Label(hud, "Checkpoint");
-			h.mBossHPLabel = Label(hud, "BossName");
-			h.mUIPauseButton = Go("PauseButton", hud);
-			h.mUIEJIcon = Go("EJIcon", hud);
-			h.mUIShockwaveButton = Go("ShockwaveButton", hud);
-			h.mMultiplierGO = Go("MultiplierIcon", hud);
-			h.mReticulePanel = Go("Reticules", hud);
-			h.mBossHPPanel = Go("BossPanel", hud);
-			h.mUISliderBossHP = Slider(hud, "BossHP");
-			h.mSliderParent = Go("ShieldPanel", hud);
-			h.mUISliderShield = Slider(hud, "ShieldHP");
-			h.mArmorParent = Go("ArmorPanel", hud);
-			h.mWarningSprite = Add<UISprite>(Go("WarningSprite", warning));
+			// every label, panel and slider the HUD shows, each an object of its own
+			foreach (FieldInfo f in typeof(HUDManager).GetFields())
+				if (f.FieldType == typeof(UILabel)) f.SetValue(h, Add<UILabel>(Go(f.Name, hud)));
+				else if (f.FieldType == typeof(GameObject)) f.SetValue(h, Go(f.Name, hud));
+				else if (f.FieldType == typeof(NUISliderAnimate)) { GameObject go = Go(f.Name, hud); f.SetValue(h, Add<NUISliderAnimate>(go, n => n.mSlider = Add<UISlider>(go))); }
+			h.mWarningSprite = Add<UISprite>(Go("WarningSprite", Go("Warning", hud)));
 			for (int i = 0; i < h.mArmorBlocks.Length; i++) h.mArmorBlocks[i] = Add<UISprite>(Go("Armor" + i, h.mArmorParent));
 			for (int i = 0; i < h.mWeaponInfos.Length; i++)
 			{
@@ -314,7 +325,7 @@ public class StageScene
 		GameObject mesh = Go("Mesh", jet);
 		GameObject slot = Go("WeaponSlot", jet);
 		Target(jet, "PlayerTarget", 2, 0, 8f);
-		Jet = Add<JetAttackController>(jet, j =>
+		Add<JetAttackController>(jet, j =>
 		{
 			j.mVehicleMesh = mesh; j.mWeaponSlot = slot.transform; j.mShieldTransform = jet.transform;
 			j.mJetTrailSmoke = Add<ParticleSystem>(Go("Trail", jet));
@@ -327,19 +338,39 @@ public class StageScene
 
 public class CampaignTests : GameTest
 {
+	static void Hold(Vector2 at)
+	{
+		Input.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Began, deltaTime = 1.0f / 30.0f });
+	}
+
+	static NStageDifficultyProfile StageResult()
+	{
+		return NAppProfile.GetInstance().ActivePlayerProfile.GetCurrentStagePlayerProfile().GetActiveDifficultyProfile();
+	}
+
 	[Fact]
-	public void StageRunsFromIntroToPlay()
+	public void StageRunsFromIntroThroughStartingToPlay()
 	{
 		StageScene s = new StageScene((StageScene.Alien, 1));
 		Frames(1);
 		Assert.Equal(GameDirector.GAMESTATE.GS_INTRO_PLAY, s.Director.GameState);
-		Frames(90);
+		Assert.Equal("Stage 1", s.Intro.mStageName.text);
+		Assert.True(s.Intro.gameObject.activeSelf);
+		while (s.Director.GameState == GameDirector.GAMESTATE.GS_INTRO_PLAY) Frames(1);
+		Assert.Equal(GameDirector.GAMESTATE.GS_STARTING, s.Director.GameState);
+		Assert.False(s.Intro.gameObject.activeSelf);
+		Frames(30);
 		Assert.Equal(GameDirector.GAMESTATE.GS_PLAYING, s.Director.GameState);
-	}
-
-	static void Hold(Vector2 at)
-	{
-		Input.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Began, deltaTime = 1.0f / 30.0f });
+		Assert.False(s.HUD.mUIPauseButton.activeSelf);
+		// the managers started with play; the item manager pooled its pickups
+		foreach (string m in new[] { "AIDirector", "WaveManager", "PFItemManager", "HUDManager", "PFAudioManager" })
+			Assert.True(GameObject.Find(m).GetComponent<NManager>().Initialized);
+		Assert.Equal(1, NPool.GetInstance().GetNumberOfPoolObjects(StageScene.Energy));
+		Frames(60);
+		// the jet has flown in: the HUD shows, and difficulty 1 gives 4 armour on top of the jet's 2
+		Assert.True(s.HUD.mUIPauseButton.activeSelf && s.HUD.mArmorParent.activeSelf && s.HUD.mWeaponInfos[0].mGameObject.activeSelf);
+		Assert.Equal(6, s.Director.Player.Armor());
+		Assert.Equal("AmmoMGun", s.HUD.mWeaponInfos[0].mIconSprite.spriteName);
 	}
 
 	[Fact]
@@ -358,29 +389,52 @@ public class CampaignTests : GameTest
 		Assert.Equal(25, game.Credits);
 		Assert.Equal("25", s.HUD.mUILabelCredits.text);
 		Assert.True(s.EndGame.IsMenuOpened || s.EndGame.IsMenuOpening);
+		// the stage is completed with the kill score and the difficulty 1 bonus, gold for every kill
+		Assert.Equal(NStageDifficultyProfile.StageStatus.STAGE_STATUS_COMPLETED, StageResult().mStageStatus);
+		Assert.Equal(10100, StageResult().HighScore);
+		Assert.Equal(NStageDifficultyProfile.StageRating.SR_Gold, StageResult().mRating);
 	}
 
 	[Fact]
-	public void SecondaryAndTertiaryWeaponsSwitchAndKill()
+	public void SecondaryAndTertiaryWeaponsSwitchKillAndAHitGoesBackToPrimary()
 	{
 		StageScene s = new StageScene((StageScene.Alien, 2));
-		s.Equip(NInventoryManager.NITEM_WEAPON_JET_MISSILE, NInventoryManager.NITEM_WEAPON_JET_LASER);
+		s.Equip(NInventoryManager.NITEM_VEHICLE_JET, NInventoryManager.NITEM_WEAPON_JET_MISSILE, NInventoryManager.NITEM_WEAPON_JET_LASER);
 		Frames(100);
 		PlayerController jet = s.Director.Player;
+		GameInstance game = s.Director.mGameInstance;
 		Assert.Equal(WeaponSystem.WeaponType.WEAPON_TYPE_PRIMARY, jet.ActiveWeapon.NWeaponType);
 		s.HUD.OnWeaponButtonSecondary();
 		Assert.Equal(WeaponSystem.WeaponType.WEAPON_TYPE_SECONDARY, jet.ActiveWeapon.NWeaponType);
-		Assert.True(s.HUD.mWeaponInfos[1].mVisible);
-		Assert.False(s.HUD.mWeaponInfos[0].mVisible);
-		for (int i = 0; i < 300 && s.Director.mGameInstance.Kills < 1; i++) Frames(1);
-		Assert.Equal(1, s.Director.mGameInstance.Kills);
-		Assert.True(s.Director.mGameInstance.mMissileDamage > 0);
+		Assert.True(s.HUD.mWeaponInfos[1].mVisible && !s.HUD.mWeaponInfos[0].mVisible);
+		for (int i = 0; i < 300 && game.Kills < 1; i++) Frames(1);
+		Assert.Equal(1, game.Kills);
+		Assert.True(game.mMissileDamage > 0);
 		s.HUD.OnWeaponButtonTertiary();
 		Assert.Equal(WeaponSystem.WeaponType.WEAPON_TYPE_TERTIARY, jet.ActiveWeapon.NWeaponType);
 		Hold(new Vector2(800, 320));
-		for (int i = 0; i < 300 && s.Director.mGameInstance.Kills < 2; i++) Frames(1);
-		Assert.Equal(2, s.Director.mGameInstance.Kills);
-		Assert.True(s.Director.mGameInstance.mLaserDamage > 0);
+		for (int i = 0; i < 300 && game.Kills < 2; i++) Frames(1);
+		Assert.Equal(2, game.Kills);
+		Assert.True(game.mLaserDamage > 0);
+		// any hit costs one armour and the upgrade weapon
+		jet.GetDamageableTarget().TakeDamage(0, 50, false, 1);
+		Assert.Equal(5, jet.Armor());
+		Assert.Equal(WeaponSystem.WeaponType.WEAPON_TYPE_PRIMARY, jet.ActiveWeapon.NWeaponType);
+	}
+
+	[Theory]
+	[InlineData(Pickup.PICKUP_TYPES.PICKUP_MULTIPLIER, "2")]
+	[InlineData(Pickup.PICKUP_TYPES.PICKUP_WEAPON_SECONDARY, "SECONDARY")]
+	[InlineData(Pickup.PICKUP_TYPES.PICKUP_WEAPON_TERTIARY, "TERTIARY")]
+	public void APickupTouchedFliesToTheHudAndApplies(Pickup.PICKUP_TYPES type, string result)
+	{
+		StageScene s = new StageScene((StageScene.Alien, 1));
+		s.Equip(NInventoryManager.NITEM_VEHICLE_JET, NInventoryManager.NITEM_WEAPON_JET_MISSILE, NInventoryManager.NITEM_WEAPON_JET_LASER);
+		Frames(150);
+		Pickup p = s.Items.CreatePickup(type, s.Director.Player.transform.position, 10);
+		for (int i = 0; i < 60 && p.gameObject.activeSelf; i++) Frames(1);
+		Assert.False(p.gameObject.activeSelf);
+		Assert.Equal(result, type == Pickup.PICKUP_TYPES.PICKUP_MULTIPLIER ? s.HUD.mUILabelPointsMultiplier.text : s.Director.Player.ActiveWeapon.NWeaponType.ToString().Substring(12));
 	}
 
 	[Fact]
@@ -393,10 +447,11 @@ public class CampaignTests : GameTest
 		for (int i = 0; i < 300 && bosses.Length == 0; i++) { Frames(1); bosses = UnityEngine.Object.FindObjectsOfType(typeof(AIBossController)); }
 		DamagebleTarget part = ((AIBossController)bosses[0]).GetComponentInChildren<DamagebleTarget>();
 		Assert.Equal("Big Boss", s.HUD.mBossHPLabel.text);
-		for (int i = 0; i < 300 && part.HitPoints == 60; i++) Frames(1);
-		Assert.Equal(57, part.HitPoints);
 		Assert.True(s.Events.HasBossRoundStarted);
 		Assert.Equal(0, s.Director.mGameInstance.mCheckpointID);
+		// a pulse does 5, but a boss takes at most 5% of its 60
+		for (int i = 0; i < 300 && part.HitPoints == 60; i++) Frames(1);
+		Assert.Equal(57, part.HitPoints);
 		for (int i = 0; i < 600 && !s.Director.IsGameEnded; i++) Frames(1);
 		Assert.Equal(1, s.Director.mGameInstance.mBossesKilled);
 		Assert.Equal(1000, s.Director.mGameInstance.Score);
@@ -412,6 +467,30 @@ public class CampaignTests : GameTest
 		Assert.Equal(GameDirector.GAMESTATE.GS_ENDED, s.Director.GameState);
 		Assert.False(s.Director.IsVictory);
 		Assert.True(s.Director.Player.IsControllerDestroyed());
+		Assert.False(s.HUD.mArmorBlocks[0].gameObject.activeSelf);
 		Assert.True(s.EndGame.IsMenuOpened || s.EndGame.IsMenuOpening);
+		Assert.Equal(1, NAppProfile.GetInstance().ActivePlayerProfile.TotalDeaths);
+		Assert.NotEqual(NStageDifficultyProfile.StageStatus.STAGE_STATUS_COMPLETED, StageResult().mStageStatus);
+	}
+
+	[Fact]
+	public void TheHeliFromTheProfileFiresItsGunFlamesAndRocketsInTurn()
+	{
+		StageScene s = new StageScene((StageScene.Alien, 4));
+		s.Equip(NInventoryManager.NITEM_VEHICLE_HELI, NInventoryManager.NITEM_WEAPON_HELI_MINIGUN, NInventoryManager.NITEM_WEAPON_HELI_ROCKET_LAUNCHER, NInventoryManager.NITEM_WEAPON_HELI_FLAME_THROWER);
+		Frames(100);
+		Assert.IsType<HeliController>(s.Director.Player);
+		Assert.Equal("AmmoMiniGun", s.HUD.mWeaponInfos[0].mIconSprite.spriteName);
+		Hold(new Vector2(800, 320));
+		GameInstance game = s.Director.mGameInstance;
+		// the gun's first kill switches to the flame thrower, the flame's first damage to the rockets
+		for (int i = 0; i < 1200 && game.mRocketDamage == 0; i++)
+		{
+			if (game.Kills > 0 && game.mFlamethrowerDamage == 0) s.HUD.OnWeaponButtonTertiary();
+			if (game.mFlamethrowerDamage > 0) s.HUD.OnWeaponButtonSecondary();
+			Frames(1);
+		}
+		Assert.True(game.Kills > 0 && game.mFlamethrowerDamage > 0 && game.mRocketDamage > 0);
+		Assert.Equal(WeaponSystem.WeaponType.WEAPON_TYPE_SECONDARY, s.Director.Player.ActiveWeapon.NWeaponType);
 	}
 }

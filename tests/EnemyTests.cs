@@ -11,6 +11,8 @@ using static StageScene;
 /// </summary>
 public class EnemyTests : GameTest
 {
+	static float Num(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+
 	/// <summary>An Animation holding clips "name[:length][>event[@time]]...", events at the clip's end unless timed.</summary>
 	static Animation Clips(GameObject go, params string[] specs)
 	{
@@ -19,11 +21,11 @@ public class EnemyTests : GameTest
 		{
 			string[] parts = spec.Split('>');
 			string[] head = parts[0].Split(':');
-			AnimationClip clip = new AnimationClip { name = head[0], length = head.Length > 1 ? float.Parse(head[1]) : 0.5f };
+			AnimationClip clip = new AnimationClip { name = head[0], length = head.Length > 1 ? Num(head[1]) : 0.5f };
 			for (int i = 1; i < parts.Length; i++)
 			{
 				string[] e = parts[i].Split('@');
-				clip.AddEvent(new AnimationEvent { functionName = e[0], time = e.Length > 1 ? float.Parse(e[1]) : clip.length });
+				clip.AddEvent(new AnimationEvent { functionName = e[0], time = e.Length > 1 ? Num(e[1]) : clip.length });
 			}
 			a.AddClip(clip, head[0]);
 		}
@@ -220,7 +222,7 @@ public class EnemyTests : GameTest
 	[InlineData("Warper", null)]
 	[InlineData("Spikey", typeof(SpikeBomb))]
 	[InlineData("Dire", typeof(DireSpike))]
-	[InlineData("Dragonus", null)]
+	[InlineData("Dragonus", typeof(DragonusFlameWeapon))]
 	[InlineData("WormBoss", typeof(WormFireball))]
 	[InlineData("Chegg", typeof(CheggSpore))]
 	public void EnemySpawnsMovesFiresAndDies(string kind, Type shot)
@@ -231,17 +233,18 @@ public class EnemyTests : GameTest
 		Frames(100);
 		s.Director.Player.MakePermanentInvulnerability();
 		Watch enemies = new Watch(typeof(AIController)), shots = new Watch(shot);
-		for (int i = 0; i < 1200 && !(enemies.Moved && (shot == null || shots.Moved && shots.Died)); i++) { Input.SetAxis("Vertical", i / 90 % 2 == 0 ? -1f : 1f); Frames(1); enemies.Look(); shots.Look(); }
-		Assert.True(enemies.Moved);
-		Assert.Equal(shot != null, shots.Moved && shots.Died);
+		for (int i = 0; i < 1200 && !(enemies.Moved && (shot == null || shots.Moved)); i++) { Input.SetAxis("Vertical", i / 90 % 2 == 0 ? -1f : 1f); Frames(1); enemies.Look(); shots.Look(); }
+		Assert.True(enemies.Moved && (shot == null || shots.Moved));
 		AIController enemy = (AIController)UnityEngine.Object.FindObjectsOfType(typeof(AIController))[0];
 		Assert.Equal(kind, enemy.GetType().Name.Replace("Controller", ""));
 		for (int i = 0; i < 900 && !enemy.IsAIStateDestroyed(); i++)
 		{
 			foreach (DamagebleTarget t in enemy.GetComponentsInChildren<DamagebleTarget>()) t.TakeDamage(0, 10, true, 1);
 			Frames(1);
+			shots.Look();
 		}
-		Assert.True(enemy.IsAIStateDestroyed());
+		for (int i = 0; i < 300 && shot != null && !shots.Died; i++) { Frames(1); shots.Look(); }
+		Assert.True(enemy.IsAIStateDestroyed() && (shot == null || shots.Died));
 		Assert.Equal(1, s.Director.mGameInstance.Kills);
 	}
 

@@ -39,6 +39,7 @@ public abstract class GameTest : IDisposable
 		SetStatic(typeof(LevelLoadManager), "ThisInstance", null);
 		SetStatic(typeof(NStageProfile), "mStageProfiles", null);
 		NAppProfile.DEMO_MODE = false;
+		tk2dAnimatedSprite.g_paused = false;
 		MessengerInternal.eventTable.Clear();
 		foreach (Type service in new Type[] { typeof(GPGManager), typeof(GameCenterManager), typeof(GoogleIABManager),
 			typeof(GameCenterBinding), typeof(PlayGameServices), typeof(GoogleIAB) })

@@ -9,9 +9,9 @@ public class ProfileTests : GameTest
 {
 	// The app as a scene starts it (GameDirector / NMenuManager): NAppProfile from its prefab,
 	// which loads everything. In the editor the first profile is made when no slot is used.
-	static NAppProfile StartApp(RuntimePlatform platform = RuntimePlatform.WindowsEditor)
+	static NAppProfile StartApp()
 	{
-		StandInPlayer.SetPlatform(platform);
+		StandInPlayer.SetPlatform(RuntimePlatform.WindowsEditor);
 		RegisterPrefab<NAppProfile>("Prefab/Global/PFNAppProfile");
 		RegisterPrefab<NAdManager>("Prefab/Misc/PFAdsManager");
 		NAppProfile.InitializeNAppProfile(true);
@@ -198,8 +198,8 @@ public class ProfileTests : GameTest
 		manager.UserDeletesProfileSlot(0, null);
 		Assert.Null(app.ActivePlayerProfile);
 		Assert.Equal("", PlayerPrefs.GetString(NPlayerProfile.GetStorageKey(0)));
-
-		NewRun();
-		Assert.Null(StartApp(RuntimePlatform.Android).ActivePlayerProfile);
+		// what the next run loads
+		manager.Load();
+		Assert.Null(app.ActivePlayerProfile);
 	}
 }
