@@ -117,8 +117,8 @@ public class BGFlightManager : NGameObject
 				//pick random spawn point to spawn these flyers
 				if(mSpawnPoints.Count > 1)
 				{
-					// Picks an index from 0 to Count-2.
-					mSpawnPointIndex = Random.Range(0, mSpawnPoints.Count-1);
+					// Picks an index from 0 to Count-1.
+					mSpawnPointIndex = Random.Range(0, mSpawnPoints.Count);
 				}
 				else
 				{

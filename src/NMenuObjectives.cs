@@ -169,7 +169,7 @@ public class NMenuObjectives : NMenu
 		}
 		mRank.text = rankInfo.mRankName;
 		// The star loops assume the band holds no more than MAX_STARS entries.
-		for(; i < numCompleted; ++i)
+		for(; i < numCompleted - objProfile.NumPendingCompleted; ++i)
 		{
 			NGUITools.SetActive(mStars[i].gameObject, true);
 			mStars[i].spriteName = "GoldStar";

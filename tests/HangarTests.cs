@@ -423,7 +423,12 @@ public class NewHangarTests : MenuSceneTest
 			i.mBackground = Make<UISprite>("BG", i.gameObject);
 		});
 		mJet = Jet(h);
-		h.mVehicleManagers = new List<NVehicleManager> { mJet };
+		NVehicleInstanceManager heli = Menu<NVehicleInstanceManager>(NInventoryManager.NITEM_VEHICLE_HELI, h, m =>
+		{
+			m.mVehicleController = Build<HeliController>("PFHeliPlayer", c => { c.mVehicleName = NInventoryManager.NITEM_VEHICLE_HELI; c.mVehicleMesh = new GameObject("Mesh"); });
+			m.mVehicleParentTransform = Make<Animation>("VehicleParent").transform;
+		});
+		h.mVehicleManagers = new List<NVehicleManager> { mJet, heli };
 		h.mRotator = Make<NMenuVehicleTouchRotator>("Rotator");
 
 		GameObject item = Prefab("Prefab/NMenu/NewHangar/NewInventoryItem");
@@ -497,6 +502,29 @@ public class NewHangarTests : MenuSceneTest
 		Assert.Equal(2, jet.GetEquippedModuleAt(1).CurrentValue);
 		Assert.Equal("Upgrade 2/5", shield.mUpgradeButtonLabel.text);
 		Assert.Equal("8000", shield.mUpgradeButtonPrice.text);
+	}
+
+	[Fact]
+	public void NewHangarKeepsTheWeaponsOfAVehicleNotOwnedLockedWhenTheirPanelReopens()
+	{
+		OpenHangar(6000);
+		Click(Item(mEquip.mVehiclesInventoryPanel, "HellCat"));
+		mEquip.OnWeaponsButton();
+		Frames(2);
+		mEquip.OnVehiclesButton();
+		Frames(2);
+		mEquip.OnWeaponsButton();
+		Frames(2);
+
+		NMenuNewInventoryItem[] rows = Items<NMenuNewInventoryItem>(mEquip.mWeaponsInventoryPanel).Where(i => i.InUse).ToArray();
+		Assert.NotEmpty(rows);
+		foreach (NMenuNewInventoryItem row in rows)
+		{
+			Assert.Equal("Locked", row.mLabelLocked.text);
+			Click(row.mBuyButton);
+		}
+		Assert.Equal(6000, Player.PlayerEJUnused);
+		Assert.All(rows, r => Assert.Null(Player.GetItemFromInventory(r.ItemInfo.UniqueName)));
 	}
 
 	[Theory]

@@ -351,5 +351,19 @@ public class ProgressSocialTests : GameTest
 		Assert.Equal(1, p.PlayerRank);
 		Assert.Equal("ooo", Stars(menu));
 		Assert.Equal(3, p.ObjectivesProfile.NumCompleted);
+
+		// a band with one objective left, of two done: one before, one pending from the last stage
+		s.HUD.OnObjectivesCloseButton();
+		Frames(3);
+		p.PlayerRank = 0;
+		saved = new NProfileTable();
+		saved.SetInt("NOBJT__cmp_oj_coll_ej1", (int)NObjectivesProfile.NObjectiveState.NOBJ_COMPLETED);
+		saved.SetInt("NOBJT__cmp_oj_nohit1", (int)NObjectivesProfile.NObjectiveState.NOBJ_PENDING_COMPLETED);
+		saved.SetInt("NOBJT__cmp_oj_noshock1", (int)NObjectivesProfile.NObjectiveState.NOBJ_ACTIVE);
+		p.ObjectivesProfile.LoadAll(saved);
+		s.HUD.OnObjectivesOpenButton();
+		Frames(3);
+		Assert.Equal("Cadet", menu.mRank.text);
+		Assert.Equal("**o", Stars(menu));
 	}
 }

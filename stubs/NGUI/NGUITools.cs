@@ -3,13 +3,15 @@ using UnityEngine;
 
 public static class NGUITools
 {
-	// Sets the object and every object under it.
+	// Off: the object alone. On: the object, and its children (the same way) only where all of them are off.
 	public static void SetActive(GameObject go, bool state)
 	{
 		if (go == null) return;
 		go.SetActive(state);
+		if (!state) return;
 		Transform t = go.transform;
-		for (int i = 0; i < t.childCount; i++) SetActive(t.GetChild(i).gameObject, state);
+		for (int i = 0; i < t.childCount; i++) if (t.GetChild(i).gameObject.activeSelf) return;
+		for (int i = 0; i < t.childCount; i++) SetActive(t.GetChild(i).gameObject, true);
 	}
 
 	// Copies prefab under parent with an identity local transform, on the parent's layer.
