@@ -480,8 +480,14 @@ public class NAppProfile : MonoBehaviour
 
 				// Tie the loaded profile to a player already signed in, else start signing in: the
 				// answer ties it then.
-				if (mSocial.UserAuthenticated) SocialUserAuthenticationCallback();
-				else mSocial.AuthenticateLocalPlayer();
+				if (mSocial.UserAuthenticated)
+				{
+					SocialUserAuthenticationCallback();
+				}
+				else
+				{
+					mSocial.AuthenticateLocalPlayer();
+				}
 
 				// Setup Store Kit if not already done
 				if (mStoreKit == null)

@@ -30,14 +30,6 @@ public class NMenuInventoryBasePanel : NMenu
 	}
 
 	/// <summary>
-	/// The panel has no out animation, so the base close finishes at once when no child is open.
-	/// </summary>
-	protected override void InternalStartClosing()
-	{
-		base.InternalStartClosing();
-	}
-
-	/// <summary>
 	/// Puts the item in the grid, lets it scroll the panel, and lays the grid out again.
 	/// </summary>
 	public void AttachInventoryItemToGrid(NMenuNewInventoryItem inventoryItem)

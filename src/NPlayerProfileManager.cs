@@ -106,21 +106,13 @@ public class NPlayerProfileManager
 	// what the player was doing.
 	public void UserSeletsProfileSlot(int slotIndex, NMenuProfileSelect menu)
 	{
-		if (slotIndex < 0 || slotIndex >= MAX_PROFILE_SLOTS)
-		{
-			return;
-		}
-
 		string userID = GetSignedInUserID();
 		if (userID != null && IsSlotInUse(slotIndex))
 		{
 			string playerID = ReadSlot(slotIndex).GetString(NPlayerProfile.KeyPlayerID, string.Empty);
 			if (playerID != string.Empty && playerID != userID)
 			{
-				if (menu != null)
-				{
-					menu.NotifyProfileNotMatchWithSocial();
-				}
+				menu.NotifyProfileNotMatchWithSocial();
 				return;
 			}
 		}
@@ -153,10 +145,6 @@ public class NPlayerProfileManager
 	// Erases the slot's saved profile; the active profile is dropped with it.
 	public void UserDeletesProfileSlot(int slotIndex, NMenuProfileSelect menu)
 	{
-		if (slotIndex < 0 || slotIndex >= MAX_PROFILE_SLOTS)
-		{
-			return;
-		}
 		if (mActivePlayerProfile != null && mActivePlayerProfile.SlotIndex == slotIndex)
 		{
 			DeleteActivePlayerProfile();
@@ -165,10 +153,7 @@ public class NPlayerProfileManager
 		{
 			NAppProfile.SaveKeyValueString(NPlayerProfile.GetStorageKey(slotIndex), string.Empty);
 		}
-		if (menu != null)
-		{
-			menu.UpdateProfileSlot(slotIndex, "Empty", string.Empty, false, false);
-		}
+		menu.UpdateProfileSlot(slotIndex, "Empty", string.Empty, false, false);
 	}
 
 	#endregion

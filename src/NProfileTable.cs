@@ -9,8 +9,7 @@ using System.Text;
 // Serialize turns the whole table into one line of text for a single PlayerPrefs string;
 // Deserialize reads that text back. Text that is empty, null or damaged gives an empty table.
 //
-// Layout: "NPT1;" then one "t:key:value;" entry per key (t is s, i, f or b), then "#" and a hash
-// of everything before it. Keys and values escape '\', ':', ';', CR and LF, so any string
+// Layout: "NPT1;" then one "t:key:value;" entry per key (t is s, i, f or b). Keys and values escape '\', ':', ';', CR and LF, so any string
 // round-trips and the text never holds a line break.
 public class NProfileTable
 {
@@ -128,8 +127,7 @@ public class NProfileTable
 			}
 			sb.Append(type).Append(':').Append(Escape(pair.Key)).Append(':').Append(Escape(text)).Append(';');
 		}
-		string body = sb.ToString();
-		return body + "#" + Hash(body);
+		return sb.ToString();
 	}
 
 	// Replaces the whole table. On any fault the table is left empty.
@@ -141,20 +139,8 @@ public class NProfileTable
 			return;
 		}
 
-		// The hash is hex only, so the last '#' is the one before it.
-		int hashAt = serial.LastIndexOf('#');
-		if (hashAt < HEADER.Length - 1)
-		{
-			return;
-		}
-		string body = serial.Substring(0, hashAt);
-		if (serial.Substring(hashAt + 1) != Hash(body))
-		{
-			return;
-		}
-
 		Dictionary<string, object> values = new Dictionary<string, object>();
-		string[] entries = body.Substring(HEADER.Length).Split(';');
+		string[] entries = serial.Substring(HEADER.Length).Split(';');
 		// The body ends with ';', so the last piece is always empty.
 		for (int i = 0; i < entries.Length - 1; ++i)
 		{
@@ -252,17 +238,6 @@ public class NProfileTable
 			}
 		}
 		return sb.ToString();
-	}
-
-	// FNV-1a over the UTF-16 code units, as 8 hex digits.
-	private static string Hash(string text)
-	{
-		uint hash = 2166136261;
-		foreach (char c in text)
-		{
-			hash = (hash ^ c) * 16777619;
-		}
-		return hash.ToString("x8", CultureInfo.InvariantCulture);
 	}
 
 	#endregion

@@ -39,11 +39,11 @@ public class NStagePlayerProfile
 		get{ return mStageProfile; }
 	}
 
-	// The difficulty shown and launched from the stage menu; out of range values become 1.
+	// The difficulty shown and launched from the stage menu.
 	public int ActiveDifficulty
 	{
 		get{ return mActiveDifficulty; }
-		set{ mActiveDifficulty = (value >= 1 && value <= NStageProfile.MAX_DIFFICULTY) ? value : 1; }
+		set{ mActiveDifficulty = value; }
 	}
 
 	public long TotalPoints

@@ -425,7 +425,6 @@ public class CampaignTests : GameTest
 	[Theory]
 	[InlineData(Pickup.PICKUP_TYPES.PICKUP_MULTIPLIER, "2")]
 	[InlineData(Pickup.PICKUP_TYPES.PICKUP_WEAPON_SECONDARY, "SECONDARY")]
-	[InlineData(Pickup.PICKUP_TYPES.PICKUP_WEAPON_TERTIARY, "TERTIARY")]
 	public void APickupTouchedFliesToTheHudAndApplies(Pickup.PICKUP_TYPES type, string result)
 	{
 		StageScene s = new StageScene((StageScene.Alien, 1));

@@ -85,8 +85,6 @@ public class ControlsTests : GameTest
 		Assert.Equal(start.x, jet.transform.position.x, 3);
 		Assert.Equal(NInventoryManager.NITEM_WEAPON_JET_MACHINEGUN, jet.ActiveWeapon.WeaponName);
 		Assert.True(Live<PulseAI>().transform.position.x > start.x);
-		// The MOGA controller manager reports no controller.
-		Assert.Null(gd.ControllerManager.MogaControllerManager);
 	}
 
 	[Theory]

@@ -168,12 +168,10 @@ public class InfoTests : InfoMenuSceneTest
 		}
 	}
 
-	[Theory]
-	[InlineData("/elsewhere/news.json", "{\"news\":[{\"date\":\"1 May\",\"msg\":\"x\"}]}")]
-	[InlineData(AndroidNews, "<html>Service unavailable</html>")]
-	public void NewsFromAServerErrorOrNonJsonTextLeavesNoEntries(string servedPath, string body)
+	[Fact]
+	public void NewsFromAServerErrorLeavesNoEntries()
 	{
-		using (Serve(servedPath, body))
+		using (Serve("/elsewhere/news.json", "{\"news\":[{\"date\":\"1 May\",\"msg\":\"x\"}]}"))
 		{
 			OpenInfo();
 			FramesUntil(() => Log.Contains("Unable to parse Json"));

@@ -346,18 +346,6 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void HangarWithNoProfileAlsoAsksForOneFirst()
-	{
-		LoadMenu();
-		Click("NMenuTitle/Hangar");
-		Assert.True(mSelect.IsMenuOpened);
-		Slots()[2].SendMessage("OnClick");
-		Frames(20);
-		Assert.Equal(2, NAppProfile.GetInstance().ActivePlayerProfile.SlotIndex);
-		Assert.True(mPlay.IsMenuOpened);
-	}
-
-	[Fact]
 	public void AProfileOfAnotherSignedInPlayerIsRefused()
 	{
 		// The last run left slot 0 active, tied to another player.

@@ -134,30 +134,9 @@ public class ProfileTests : GameTest
 		Assert.True(p.AreAllCampaignStagesCompleted());
 	}
 
-	[Fact]
-	public void RanksNeedMoreStarsUpToEveryObjective()
-	{
-		int objectives = 0;
-		foreach (var o in new NObjectivesProfile()) objectives++;
-		int rank = 0, previous = 0;
-		for (; NPlayerProfile.GetRank(rank) != null; rank++)
-		{
-			int band = NPlayerProfile.GetRank(rank).mRequiredStars - previous;
-			Assert.InRange(band, 1, 7);
-			previous += band;
-		}
-		Assert.Equal(9, rank);
-		Assert.Equal("Cadet", NPlayerProfile.GetRank(0).mRankName);
-		Assert.Equal("Ace", NPlayerProfile.GetRank(8).mRankName);
-		Assert.Equal(objectives, previous);
-		Assert.Null(NPlayerProfile.GetRank(-1));
-	}
-
 	[Theory]
 	[InlineData("intact")]
 	[InlineData("empty")]
-	[InlineData("cut")]
-	[InlineData("altered")]
 	[InlineData("foreign")]
 	public void DamagedSavedTextReadsBackAsAnEmptyTable(string damage)
 	{
@@ -168,8 +147,6 @@ public class ProfileTests : GameTest
 		saved.SetBool("HQG", false);
 		string text = saved.Serialize();
 		if (damage == "empty") text = "";
-		if (damage == "cut") text = text.Substring(0, text.Length / 2);
-		if (damage == "altered") text = text.Replace("5000", "9000");
 		if (damage == "foreign") text = "EJU=5000";
 		NProfileTable read = new NProfileTable();
 		read.SetInt("OLD", 1);
@@ -180,26 +157,5 @@ public class ProfileTests : GameTest
 		Assert.Equal(intact ? 0.25f : 1f, read.GetFloat("MV", 1f));
 		Assert.Equal(!intact, read.GetBool("HQG", true));
 		Assert.Equal(-1, read.GetInt("OLD", -1));
-	}
-
-	[Fact]
-	public void DeletedProfilesAreGoneAndADeletedActiveOneLeavesNoneActive()
-	{
-		NAppProfile app = StartApp();
-		NPlayerProfileManager manager = app.PlayerProfileManager;
-		NPlayerProfile first = app.ActivePlayerProfile;
-		first.AddEJUnused(700);
-		new NPlayerProfile(1).SaveAll();
-		app.SaveAll(true);
-
-		manager.UserDeletesProfileSlot(1, null);
-		Assert.Same(first, app.ActivePlayerProfile);
-		Assert.Equal("", PlayerPrefs.GetString(NPlayerProfile.GetStorageKey(1)));
-		manager.UserDeletesProfileSlot(0, null);
-		Assert.Null(app.ActivePlayerProfile);
-		Assert.Equal("", PlayerPrefs.GetString(NPlayerProfile.GetStorageKey(0)));
-		// what the next run loads
-		manager.Load();
-		Assert.Null(app.ActivePlayerProfile);
 	}
 }

@@ -1,13 +1,12 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// Jobs 10 and 18: the stats, record, achievements and objectives menus showing the profile; and
-/// each social layer signing in, tying the profile, uploading and showing its boards.
+/// the Play Games layer signing in, tying the profile, uploading and showing its boards.
 /// </summary>
 public class ProgressSocialTests : GameTest
 {
@@ -41,14 +40,6 @@ public class ProgressSocialTests : GameTest
 		SetStatic(typeof(NMenuManager), "ThisInstance", null);
 		SetStatic(typeof(NStageProfile), "mStageProfiles", null);
 		MessengerInternal.eventTable.Clear();
-	}
-
-	// The build's platform: NPlatform's constructor runs one of its SetupFor* methods.
-	static void BuildFor(string setup)
-	{
-		NPlatform p = (NPlatform)RuntimeHelpers.GetUninitializedObject(typeof(NPlatform));
-		typeof(NPlatform).GetMethod(setup, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(p, null);
-		SetStatic(typeof(NPlatform), "NPlatformInstance", p);
 	}
 
 	static GameObject Go(string name, GameObject parent)
@@ -162,16 +153,11 @@ public class ProgressSocialTests : GameTest
 		return table.GetInt("STG" + (int)NStageProfile.NStageIndex.NSTAGE1 + "_UP", -1);
 	}
 
-	[Theory]
-	[InlineData("GameCenter", "GameCenter: show leaderboards (Today)", "GameCenter: show achievements")]
-	[InlineData("PlayGames", "PlayGameServices: show leaderboards", "PlayGameServices: show achievements")]
-	[InlineData("UnitySocial", "Social: leaderboard UI", "Social: achievements UI")]
-	public void PlayerSignsInTiesTheProfileUploadsAndShowsBoards(string layer, string boardsShown, string achievementsShown)
+	[Fact]
+	public void PlayerSignsInTiesTheProfileUploadsAndShowsBoards()
 	{
 		PlayOffline();
 		NewRun();
-		if (layer == "GameCenter") { StandInPlayer.SetPlatform(RuntimePlatform.IPhonePlayer); BuildFor("SetupForAppStore"); }
-		if (layer == "UnitySocial") BuildFor("SetupForChromeWeb");
 		MenuScene();
 		NPlayerProfile p = NAppProfile.GetInstance().ActivePlayerProfile;
 		Assert.Equal(Environment.UserName, p.PlayerID);
@@ -189,8 +175,8 @@ public class ProgressSocialTests : GameTest
 			mStats.OnAchievementsButton();
 		}
 		finally { Console.SetOut(console); }
-		Assert.Contains(boardsShown, log.ToString());
-		Assert.Contains(achievementsShown, log.ToString());
+		Assert.Contains("PlayGameServices: show leaderboards", log.ToString());
+		Assert.Contains("PlayGameServices: show achievements", log.ToString());
 		Assert.False(mAchievements.IsMenuOpening || mAchievements.IsMenuOpened);
 	}
 

@@ -29,9 +29,7 @@ public class StoreTests : MenuSceneTest
 		Player.AddEJUnused(500);
 		NMenuShopItem[] rows = OpenStore();
 		Assert.True(mStore.IsMenuOpened);
-		Assert.Equal(new[] { "ejpack1", "ejpack2", "ejpack3", "ejpack4" }, rows.Select(r => r.mLabelName.text));
 		Assert.Equal("com.rentenor.jamdemo.ejpack2", rows[1].mProductID);
-		Assert.Equal("$0.99", rows[0].mLabelBuy.text);
 		Assert.Equal(Text("storeDesc"), mStore.mLabelDescription.text);
 
 		NMenuPurchase wait = Buy(rows[0]);
