@@ -166,15 +166,16 @@ public class EffectsTests : GameTest
 		Frames(1);
 
 		// 4 degrees a second about the up axis: left, then right, then stopped.
+		float sin4 = (float)Math.Sin(Math.PI / 45);
 		spinner.SendMessage("SpinLeft");
 		Frames(30);
-		Assert.Equal(4.0f, spinner.transform.rotation.eulerAngles.y, 1);
+		Assert.Equal(sin4, spinner.transform.forward.x, 3);
 		spinner.SendMessage("SpinRight");
 		Frames(60);
-		Assert.Equal(356.0f, spinner.transform.rotation.eulerAngles.y, 1);
+		Assert.Equal(-sin4, spinner.transform.forward.x, 3);
 		spinner.SendMessage("StopSpinning");
 		Frames(30);
-		Assert.Equal(356.0f, spinner.transform.rotation.eulerAngles.y, 1);
+		Assert.Equal(-sin4, spinner.transform.forward.x, 3);
 
 		GameObject.Find("Reload").SendMessage("Reload");
 		Frames(1);
@@ -219,7 +220,7 @@ public class EffectsTests : GameTest
 			if (live == null) continue;
 			flakSeen = true;
 			// The flak's laser points left, within 45 degrees of level.
-			Assert.InRange(live.GetComponentsInChildren<tk2dSprite>().First(s => s.CompareTag("FXLaser")).transform.rotation.eulerAngles.z, 134.9f, 225.1f);
+			Assert.InRange(live.GetComponentsInChildren<tk2dSprite>().First(s => s.CompareTag("FXLaser")).transform.right.x, -1.001f, -0.705f);
 		}
 		// The blink toggled, the fade ran from one end to the other, flak burst and went back to the pool.
 		Assert.True(blinked && flakSeen && flakBack);

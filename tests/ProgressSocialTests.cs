@@ -149,7 +149,7 @@ public class ProgressSocialTests : GameTest
 	{
 		NAppProfile.GetInstance().SaveAll(true);
 		NProfileTable table = new NProfileTable();
-		table.Deserialize(PlayerPrefs.GetString(NPlayerProfile.GetStorageKey(0)));
+		table.Deserialize(PlayerPrefs.GetString(NPlayerProfile.GetStorageKey(0), ""));
 		return table.GetInt("STG" + (int)NStageProfile.NStageIndex.NSTAGE1 + "_UP", -1);
 	}
 

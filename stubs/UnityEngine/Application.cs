@@ -29,7 +29,6 @@ namespace UnityEngine
 		}
 		public static void LoadLevel(string name) { Ask(name, false); }
 		public static void LoadLevel(int index) { Ask(Name(index), false); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Ask(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Ask(name, true); }
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); StandInPlayer.LastOpenedURL = url; }

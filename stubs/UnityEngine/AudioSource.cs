@@ -5,19 +5,14 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, playOnAwake = true;
 		float mTime = -1f;
-		bool mPaused;
 
-		public bool isPlaying { get { return mTime >= 0f && !mPaused; } }
-		public float time { get { return mTime < 0f ? 0f : mTime; } set { if (mTime >= 0f) mTime = value; } }
+		public bool isPlaying { get { return mTime >= 0f; } }
 
-		public void Play() { mTime = 0f; mPaused = false; }
+		public void Play() { mTime = 0f; }
 		public void Play(ulong delay) { Play(); }
-		public void Stop() { mTime = -1f; mPaused = false; }
-		public void Pause() { if (mTime >= 0f) mPaused = true; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
+		public void Stop() { mTime = -1f; }
 		internal override void Activated() { if (playOnAwake && clip != null && enabled) Play(); }
 
 		internal override void Tick(float dt)

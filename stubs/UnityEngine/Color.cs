@@ -19,15 +19,11 @@ namespace UnityEngine
 		public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
 		public static Color cyan { get { return new Color(0, 1, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-		public static Color grey { get { return gray; } }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
 		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
 		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
-		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
 		public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
-		public static Color operator *(float d, Color x) { return x * d; }
-		public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
 		public static bool operator ==(Color x, Color y) { Color d = x - y; return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 1e-10f; }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
 		public override bool Equals(object o) { return o is Color && this == (Color)o; }

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		// Advances what the component plays (animations, sounds, particles) once a frame.
 		internal virtual void Tick(float dt) { }
@@ -25,16 +24,10 @@ namespace UnityEngine
 		internal virtual void Activated() { }
 
 		public T GetComponent<T>() where T : Component { return mGameObject.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return mGameObject.GetComponent(t); }
-		public Component GetComponent(string t) { return mGameObject.GetComponent(t); }
 		public T GetComponentInChildren<T>() where T : Component { return mGameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return mGameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T[] GetComponents<T>() where T : Component { return mGameObject.GetComponents<T>(); }
 
 		public void SendMessage(string m) { mGameObject.SendMessage(m); }
-		public void SendMessage(string m, object v) { mGameObject.SendMessage(m, v); }
-		public void SendMessage(string m, SendMessageOptions o) { mGameObject.SendMessage(m, o); }
-		public void SendMessage(string m, object v, SendMessageOptions o) { mGameObject.SendMessage(m, v, o); }
 	}
 }

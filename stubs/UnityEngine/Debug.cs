@@ -6,13 +6,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object m) { Console.WriteLine(m); }
-		public static void Log(object m, Object context) { Console.WriteLine(m); }
 		public static void LogWarning(object m) { Console.WriteLine("Warning: " + m); }
-		public static void LogWarning(object m, Object context) { LogWarning(m); }
 		public static void LogError(object m) { Console.WriteLine("Error: " + m); }
-		public static void LogError(object m, Object context) { LogError(m); }
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 }

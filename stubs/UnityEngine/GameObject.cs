@@ -13,12 +13,7 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
@@ -32,14 +27,10 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return mActive; } }
 		public bool activeInHierarchy { get { return mActive && !mDying && !mDestroyed && (mTransform.parent == null || mTransform.parent.gameObject.activeInHierarchy); } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool CompareTag(string t) { return tag == t; }
 
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		public void SetActive(bool value)
 		{
@@ -99,11 +90,6 @@ namespace UnityEngine
 			foreach (Component c in mComponents) if (t.IsInstanceOfType(c) && c) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in mComponents) if (c.GetType().Name == type && c) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() where T : Component
 		{
 			List<T> l = new List<T>();
@@ -131,7 +117,6 @@ namespace UnityEngine
 
 		public void SendMessage(string m) { SendMessage(m, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string m, object v) { SendMessage(m, v, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string m, SendMessageOptions o) { SendMessage(m, null, o); }
 		public void SendMessage(string m, object v, SendMessageOptions o)
 		{
 			if (!Send(m, v) && o == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + m + " has no receiver!");

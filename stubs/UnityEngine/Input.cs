@@ -9,10 +9,8 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> sHeld = new HashSet<KeyCode>(), sDown = new HashSet<KeyCode>(), sUp = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> sAxes = new Dictionary<string, float>();
 		static Vector3 sMouse, sAcceleration;
-		static DeviceOrientation sOrientation;
 
 		public static int touchCount { get { return sTouches.Length; } }
-		public static Touch[] touches { get { return (Touch[])sTouches.Clone(); } }
 		public static Touch GetTouch(int i) { return sTouches[i]; }
 
 		public static bool GetKey(KeyCode k) { return sHeld.Contains(k); }
@@ -24,7 +22,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
 		public static Vector3 mousePosition { get { return sMouse; } }
 		public static Vector3 acceleration { get { return sAcceleration; } }
-		public static DeviceOrientation deviceOrientation { get { return sOrientation; } }
+		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
 		public static float GetAxis(string name) { float v; return sAxes.TryGetValue(name, out v) ? v : 0f; }
 
 		// The device's part. Touches stay until changed; at the end of a frame Ended/Canceled ones go and the rest hold still.
@@ -37,7 +35,6 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
 		public static void SetMousePosition(Vector3 position) { sMouse = position; }
 		public static void SetAcceleration(Vector3 a) { sAcceleration = a; }
-		public static void SetDeviceOrientation(DeviceOrientation o) { sOrientation = o; }
 		public static void SetAxis(string name, float value) { sAxes[name] = value; }
 
 		internal static void EndFrame()
@@ -56,7 +53,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			sTouches = new Touch[0]; sHeld.Clear(); sDown.Clear(); sUp.Clear(); sAxes.Clear();
-			sMouse = sAcceleration = Vector3.zero; sOrientation = DeviceOrientation.Unknown;
+			sMouse = sAcceleration = Vector3.zero;
 		}
 	}
 }

@@ -7,11 +7,6 @@ namespace UnityEngine
 	{
 		static readonly List<string> sNames = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 
-		public int value;
-
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-
 		public static int NameToLayer(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return -1;

@@ -11,12 +11,9 @@ namespace UnityEngine
 		public bool isPlaying { get { return mPlaying && !mPaused; } }
 
 		public void Play() { if (!mPlaying) mTime = 0f; mPlaying = true; mPaused = false; }
-		public void Play(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.Play(); }
 		public void Stop() { mPlaying = mPaused = false; }
-		public void Stop(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.Stop(); }
 		public void Pause() { if (mPlaying) mPaused = true; }
 		public void Clear() { }
-		ParticleSystem[] Tree(bool children) { return children ? GetComponentsInChildren<ParticleSystem>() : new ParticleSystem[] { this }; }
 
 		internal override void Activated() { if (playOnAwake) Play(); }
 		internal override void Tick(float dt)

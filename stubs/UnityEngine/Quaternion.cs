@@ -45,21 +45,6 @@ namespace UnityEngine
 		{
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float r02 = 2f * (x * z + w * y), r22 = 1f - 2f * (x * x + y * y), r12 = 2f * (y * z - w * x);
-				float r10 = 2f * (x * y + w * z), r11 = 1f - 2f * (x * x + z * z), r00 = 1f - 2f * (y * y + z * z), r20 = 2f * (x * z - w * y);
-				float a = (float)Math.Asin(Mathf.Clamp(-r12, -1f, 1f)), b, c;
-				if (Math.Abs(r12) < 0.9999f) { b = (float)Math.Atan2(r02, r22); c = (float)Math.Atan2(r10, r11); }
-				else { b = (float)Math.Atan2(-r20, r00); c = 0f; }
-				return new Vector3(Mathf.Repeat(a * Mathf.Rad2Deg, 360f), Mathf.Repeat(b * Mathf.Rad2Deg, 360f), Mathf.Repeat(c * Mathf.Rad2Deg, 360f));
-			}
-			set { this = Euler(value); }
-		}
 
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)

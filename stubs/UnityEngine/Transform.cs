@@ -71,10 +71,6 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(mLocalRotation) * ((mParent == null ? p : mParent.InverseTransformPoint(p)) - mLocalPosition);
 			return new Vector3(Div(v.x, mLocalScale.x), Div(v.y, mLocalScale.y), Div(v.z, mLocalScale.z));
 		}
-		public Matrix4x4 localToWorldMatrix
-		{
-			get { Matrix4x4 m = Matrix4x4.TRS(mLocalPosition, mLocalRotation, mLocalScale); return mParent == null ? m : mParent.localToWorldMatrix * m; }
-		}
 		public Matrix4x4 worldToLocalMatrix
 		{
 			get

@@ -41,9 +41,7 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return mTask.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? mError : null; } }
-		public byte[] bytes { get { return isDone ? mBytes : new byte[0]; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(mBytes) : ""; } }
 	}
 }
