@@ -72,24 +72,17 @@ namespace UnityEngine
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 
 		public AnimationState CrossFadeQueued(string name) { return CrossFadeQueued(name, 0.3f, QueueMode.CompleteOthers); }
-		// A copy of the state that plays once the others in its layer are done (or at once with PlayNow).
+		// A copy of the state that plays once the others in its layer are done.
 		public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode q)
 		{
 			AnimationState b = this[name];
 			if (b == null) return null;
 			AnimationState s = new AnimationState(b.clip, b.name) { name = name + " - Queued Clone", layer = b.layer, speed = b.speed, wrapMode = b.wrapMode, blendMode = b.blendMode };
-			if (q == QueueMode.PlayNow) { Start(s); mClones.Add(s); }
-			else mQueued.Add(s);
+			mQueued.Add(s);
 			return s;
 		}
 
 		public void Stop() { foreach (AnimationState s in States) Halt(s); mQueued.Clear(); mClones.Clear(); }
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) Halt(s);
-			mClones.RemoveAll(c => c.mBase == name);
-		}
 
 		internal override void Tick(float dt)
 		{
@@ -124,7 +117,7 @@ namespace UnityEngine
 			WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 			float len = s.length;
 			foreach (AnimationEvent e in s.clip.mEvents.ToArray())
-				if ((w == WrapMode.Loop || w == WrapMode.PingPong) && len > 0f)
+				if (w == WrapMode.Loop && len > 0f)
 				{
 					for (float t = e.time + Mathf.Floor(from / len) * len; t < to; t += len) if (t >= from) gameObject.SendMessage(e.functionName);
 				}
@@ -135,8 +128,7 @@ namespace UnityEngine
 		{
 			s.time += dt * s.speed;
 			WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
-			if (w == WrapMode.Loop || w == WrapMode.PingPong) return false;
-			if (w == WrapMode.ClampForever) { s.time = Mathf.Min(s.time, s.length); return false; }
+			if (w == WrapMode.Loop) return false;
 			return s.speed >= 0f ? s.time >= s.length : s.time <= 0f;
 		}
 	}

@@ -4,7 +4,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public bool orthographic;
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f;
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0, 0, 1, 1);
 

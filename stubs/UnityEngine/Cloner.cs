@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class Cloner
 	{
-		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
+		internal static Object Clone(Object original)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original is Component ? ((Component)original).gameObject : original as GameObject;
@@ -24,7 +24,6 @@ namespace UnityEngine
 			foreach (KeyValuePair<object, object> p in map)
 				if (p.Key is Component && !(p.Key is Transform)) CopyFields(p.Key, p.Value, map, 0);
 			root.name = src.name + "(Clone)";
-			if (pos.HasValue) { root.transform.position = pos.Value; root.transform.rotation = rot.Value; }
 			foreach (GameObject go in made)
 			{
 				StandInPlayer.sObjects.Add(go);

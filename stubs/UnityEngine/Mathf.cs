@@ -11,7 +11,6 @@ namespace UnityEngine
 		public const float Rad2Deg = 180f / PI;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
@@ -20,7 +19,6 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float Repeat(float t, float len) { return Clamp(t - Floor(t / len) * len, 0f, len); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }

@@ -40,8 +40,7 @@ namespace UnityEngine
 			if (go) go.transform.root.gameObject.mKeep = true;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
+		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 
 		// Every live component (or GameObject) of the type on an active object.
 		public static Object[] FindObjectsOfType(Type type)

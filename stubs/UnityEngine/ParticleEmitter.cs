@@ -1,10 +1,8 @@
-// Stand-in for the Unity engine: the older particle emitter; keeps its emit switch.
+// Stand-in for the Unity engine: the older particle emitter.
 namespace UnityEngine
 {
 	public class ParticleEmitter : Component
 	{
-		public bool enabled = true;
-
 		public void ClearParticles() { }
 	}
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
 		static List<Collider[]> sContacts = new List<Collider[]>();
 
 		static List<Collider> Live()

@@ -14,8 +14,6 @@ namespace UnityEngine
 		public float yMin { get { return y; } }
 		public float xMax { get { return x + width; } }
 		public float yMax { get { return y + height; } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public bool Contains(Vector3 p) { return Contains((Vector2)p); }
 	}
 }

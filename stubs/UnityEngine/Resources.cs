@@ -13,7 +13,6 @@ namespace UnityEngine
 			if (type.IsInstanceOfType(o)) return o;
 			return o is GameObject && typeof(Component).IsAssignableFrom(type) ? ((GameObject)o).GetComponent(type) : null;
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
 	}
 }

@@ -3,6 +3,5 @@ namespace UnityEngine
 {
 	public class TrailRenderer : Renderer
 	{
-		public float time = 5f;
 	}
 }

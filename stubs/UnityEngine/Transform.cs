@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: position, rotation and scale in a parent chain, and the children.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Vector3 mLocalPosition, mLocalScale = Vector3.one;
 		internal Quaternion mLocalRotation = Quaternion.identity;
@@ -59,7 +58,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.mParent != null) t = t.mParent; return t; } }
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int i) { return mChildren[i]; }
-		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float x, y, z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public float this[int i]
 		{

@@ -8,6 +8,5 @@ namespace UnityEngine
 		internal readonly List<KeyValuePair<string, string>> mFields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { mFields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		string id { get; set; }
 		double percentCompleted { get; set; }
-		bool completed { get; }
 		void ReportProgress(Action<bool> callback);
 	}
 }
