@@ -3,7 +3,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+	public enum Method { Linear, EaseIn, EaseOut }
 
 	public Method method = Method.Linear;
 	public float duration = 1f;
@@ -20,7 +20,6 @@ public abstract class UITweener : MonoBehaviour
 		float f = mFactor;
 		if (method == Method.EaseIn) f = 1f - Mathf.Cos(f * Mathf.PI * 0.5f);
 		else if (method == Method.EaseOut) f = Mathf.Sin(f * Mathf.PI * 0.5f);
-		else if (method == Method.EaseInOut) f = 0.5f - 0.5f * Mathf.Cos(f * Mathf.PI);
 		OnUpdate(f);
 		if (mFactor < 1f) return;
 		// Disabled before the callback, which may start this tween again.

@@ -1,4 +1,4 @@
-// Stand-in for Game Center: the calls the game makes; a local player signs in, scores and achievements are kept in memory.
+// Stand-in for Game Center: the calls the game makes; a local player signs in, achievements are kept in memory.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,7 +8,6 @@ public enum GameCenterLeaderboardTimeScope { Today }
 public static class GameCenterBinding
 {
 	static bool sAuthenticated;
-	static readonly Dictionary<string, long> sBestScores = new Dictionary<string, long>();
 	static readonly Dictionary<string, float> sAchievements = new Dictionary<string, float>();
 
 	public static bool isGameCenterAvailable() { return true; }
@@ -33,8 +32,6 @@ public static class GameCenterBinding
 	public static void reportScore(long score, string leaderboardId)
 	{
 		if (!sAuthenticated) { GameCenterManager.RaiseReportScoreFailed(leaderboardId); return; }
-		long best;
-		if (!sBestScores.TryGetValue(leaderboardId, out best) || score > best) sBestScores[leaderboardId] = score;
 		GameCenterManager.RaiseReportScoreFinished(leaderboardId);
 	}
 

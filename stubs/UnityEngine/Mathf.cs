@@ -25,10 +25,8 @@ namespace UnityEngine
 		public static float Tan(float f) { return (float)Math.Tan(f); }
 		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Exp(float p) { return (float)Math.Exp(p); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 	}
 }

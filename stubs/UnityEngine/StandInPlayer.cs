@@ -57,7 +57,6 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = deltaTime;
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.realtimeSinceStartup += deltaTime;
 			Social.RunPending();
 			for (bool any = true; any; )
 			{

@@ -6,9 +6,7 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeSinceLevelLoad { get { return time - sLevelLoadTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 
@@ -16,8 +14,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = sLevelLoadTime = 0f;
-			fixedDeltaTime = 0.02f; frameCount = 0; timeScale = 1f;
+			deltaTime = unscaledDeltaTime = time = sLevelLoadTime = 0f;
+			frameCount = 0; timeScale = 1f;
 		}
 	}
 }

@@ -5,13 +5,12 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeOutExpo, spring }
-	public enum LoopType { none, loop, pingPong }
+	public enum EaseType { spring }
+	public enum LoopType { none, pingPong }
 
 	bool mShake;
 	Vector3 mFrom, mTo;
 	float mTime = 1f, mElapsed, mDir = 1f;
-	EaseType mEase = EaseType.easeOutExpo;
 	LoopType mLoop = LoopType.none;
 
 	public static Hashtable Hash(params object[] args)
@@ -74,10 +73,9 @@ public class iTween : MonoBehaviour
 		tw.mFrom = old != null ? old.mFrom : target.transform.position;
 		tw.mTo = amount;
 		tw.mTime = time;
-		tw.mEase = EaseType.linear;
 	}
 
-	// Scales the object to "x"/"y"/"z" (or "scale") over "time" seconds with "easetype" and "looptype".
+	// Scales the object to "x"/"y"/"z" over "time" seconds with the spring ease (the one the game asks for), looping as "looptype" says.
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
 		Hashtable a = new Hashtable();
@@ -85,14 +83,13 @@ public class iTween : MonoBehaviour
 		Running(target, false);
 		iTween tw = target.AddComponent<iTween>();
 		tw.mFrom = target.transform.localScale;
-		Vector3 to = a.ContainsKey("scale") ? (Vector3)a["scale"] : tw.mFrom;
+		Vector3 to = tw.mFrom;
 		if (a.ContainsKey("x")) to.x = Convert.ToSingle(a["x"]);
 		if (a.ContainsKey("y")) to.y = Convert.ToSingle(a["y"]);
 		if (a.ContainsKey("z")) to.z = Convert.ToSingle(a["z"]);
 		tw.mTo = to;
 		if (a.ContainsKey("time")) tw.mTime = Convert.ToSingle(a["time"]);
-		if (a.ContainsKey("easetype")) tw.mEase = a["easetype"] is string ? (EaseType)Enum.Parse(typeof(EaseType), (string)a["easetype"], true) : (EaseType)a["easetype"];
-		if (a.ContainsKey("looptype")) tw.mLoop = a["looptype"] is string ? (LoopType)Enum.Parse(typeof(LoopType), (string)a["looptype"], true) : (LoopType)a["looptype"];
+		if (a.ContainsKey("looptype")) tw.mLoop = (LoopType)a["looptype"];
 	}
 
 	// A new tween of a kind replaces the one of that kind already running on the object.
@@ -103,19 +100,8 @@ public class iTween : MonoBehaviour
 		return null;
 	}
 
-	static float Ease(EaseType e, float t)
-	{
-		switch (e)
-		{
-			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return t * (2f - t);
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-			case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-			// Overshoots the target and settles back onto it.
-			case EaseType.spring: return 1f - (1f - t) * (1f - t) * Mathf.Cos(2.5f * Mathf.PI * t);
-			default: return t;
-		}
-	}
+	// Overshoots the target and settles back onto it.
+	static float Spring(float t) { return 1f - (1f - t) * (1f - t) * Mathf.Cos(2.5f * Mathf.PI * t); }
 
 	void Update()
 	{
@@ -129,12 +115,12 @@ public class iTween : MonoBehaviour
 		}
 		else
 		{
-			float k = Ease(mEase, mDir > 0f ? t : 1f - t);
+			float k = Spring(mDir > 0f ? t : 1f - t);
 			transform.localScale = mFrom + (mTo - mFrom) * k;
-			if (end && mLoop != LoopType.none)
+			if (end && mLoop == LoopType.pingPong)
 			{
 				mElapsed = 0f;
-				if (mLoop == LoopType.pingPong) mDir = -mDir;
+				mDir = -mDir;
 				return;
 			}
 		}

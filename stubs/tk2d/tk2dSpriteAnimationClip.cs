@@ -2,7 +2,7 @@
 [System.Serializable]
 public class tk2dSpriteAnimationClip
 {
-	public enum WrapMode { Loop, PingPong, Once }
+	public enum WrapMode { Loop, Once }
 
 	public string name;
 	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
@@ -17,10 +17,6 @@ public class tk2dSpriteAnimationClip
 		switch (wrapMode)
 		{
 			case WrapMode.Loop: return step % n;
-			case WrapMode.PingPong:
-				if (n == 1) return 0;
-				int s = step % (2 * n - 2);
-				return s < n ? s : 2 * n - 2 - s;
 			default: return step < n ? step : -1;
 		}
 	}

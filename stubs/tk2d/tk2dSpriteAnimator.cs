@@ -27,8 +27,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		if (mPlaying) ShowFrame(0);
 	}
 
-	public void Stop() { mPlaying = false; }
-
 	void ShowFrame(int f)
 	{
 		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
