@@ -9,8 +9,8 @@ using System.Text;
 // Serialize turns the whole table into one line of text for a single PlayerPrefs string;
 // Deserialize reads that text back. Text that is empty, null or damaged gives an empty table.
 //
-// Layout: "NPT1;" then one "t:key:value;" entry per key (t is s, i, f or b). Keys and values escape '\', ':', ';', CR and LF, so any string
-// round-trips and the text never holds a line break.
+// Layout: "NPT1;" then one "t:key:value;" entry per key (t is s, i, f or b). Keys and values
+// escape '\', ':', ';', CR and LF, so any string round-trips and the text never holds a line break.
 public class NProfileTable
 {
 	private const string HEADER = "NPT1;";
@@ -141,7 +141,7 @@ public class NProfileTable
 
 		Dictionary<string, object> values = new Dictionary<string, object>();
 		string[] entries = serial.Substring(HEADER.Length).Split(';');
-		// The body ends with ';', so the last piece is always empty.
+		// The text ends with ';', so the last piece is always empty.
 		for (int i = 0; i < entries.Length - 1; ++i)
 		{
 			string[] parts = entries[i].Split(':');
