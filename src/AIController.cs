@@ -217,12 +217,12 @@ public class AIController : NController {
 		// See if all the damage targets are dead
 		// If they are, call KilledByPlayer
 		bool bCheckDamageTargets = (mNumDamageableTargets > 0);
-		// The player is credited unless some vulnerable part was killed other than by the player.
-		// Parts not yet killed do not block this, and an enemy with no damageable targets is never
+		// The player is credited only if every vulnerable part was killed by the player. Parts not
+		// yet killed block this, and an enemy with no damageable targets is never
 		// credited.
 		for (int i = 0; i < mNumDamageableTargets; ++i) {	
-			if (!mDamageableTargets[i].KilledByPlayer
-					&& mDamageableTargets[i].mKilled && !mDamageableTargets[i].mArmor && !mDamageableTargets[i].mInvulnerable) {
+			if ((!mDamageableTargets[i].KilledByPlayer || !mDamageableTargets[i].mKilled)
+					&& !mDamageableTargets[i].mArmor && !mDamageableTargets[i].mInvulnerable) {
 				bCheckDamageTargets = false;
 				break;
 			}

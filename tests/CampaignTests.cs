@@ -422,6 +422,18 @@ public class CampaignTests : GameTest
 		Assert.Equal(WeaponSystem.WeaponType.WEAPON_TYPE_PRIMARY, jet.ActiveWeapon.NWeaponType);
 	}
 
+	[Fact]
+	public void AnEnemyWhoseLifetimeEndsUnshotIsNoKill()
+	{
+		StageScene s = new StageScene((StageScene.Alien, 1));
+		GameObject.Find("WaveManager").GetComponent<WaveManager>().mWaves[0].liveTime = 1f;
+		for (int i = 0; i < 400 && UnityEngine.Object.FindObjectsOfType(typeof(AIController)).Length == 0; i++) Frames(1);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(AIController)));
+		Frames(60);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(AIController)));
+		Assert.Equal(0, s.Director.mGameInstance.Kills);
+	}
+
 	[Theory]
 	[InlineData(Pickup.PICKUP_TYPES.PICKUP_MULTIPLIER, "2")]
 	[InlineData(Pickup.PICKUP_TYPES.PICKUP_WEAPON_SECONDARY, "SECONDARY")]
