@@ -167,8 +167,9 @@ public class AIMover : MonoBehaviour {
 
 		// Don't change y and x speed just yet, use the previous y and speed
 		bool bUsePreviousCoordinates = false;
-		// After a path move, position and speed carry over, so a path straight after a path keeps
-		// its index and lerp instead of jumping to the start.
+		// After a path move, position and speed carry over. A path handed on to with no end wait is
+		// already at index 0 and keeps its lerp; after a wait the index is still the old path's
+		// end, so the new path starts from its first point.
 		if (mPrevMoveIndex >= 0 && mPrevMoveIndex < mMoveInfos.Count && mMoveInfos[mPrevMoveIndex].moveType == AIMover.MoveType.MOVE_ON_PATH) {
 			bUsePreviousCoordinates = true;
 		}
@@ -176,7 +177,7 @@ public class AIMover : MonoBehaviour {
 		// Reset move specific variables
 		if (mCurrentMoveInfo.moveType == AIMover.MoveType.MOVE_ON_PATH) {
 			mSpline = iTweenPath.GetCRSpline("Path" + mCurrentMoveInfo.pathID);
-			if (bUsePreviousCoordinates == false) {
+			if (bUsePreviousCoordinates == false || mPathIndex > 0) {
 				mPathIndex = 0;
 				mPathLerp = 0;
 				SetPositionWithZ(mSpline.mPts[mPathIndex]);
@@ -334,7 +335,7 @@ public class AIMover : MonoBehaviour {
 					mCurrentSpeed = 0.0f;
 					bCompleteMove = true;
 				}
-				RotateToLookAtTarget(newPos + mCurrentMoveInfo.mVector * distanceToTravel, mCurrentMoveInfo.rotateSpeed);
+				RotateToLookAtTarget(mCurrentMoveInfo.mVector, mCurrentMoveInfo.rotateSpeed);
 				break;
 			case AIMover.MoveType.MOVE_ON_PATH:
 				bool bRecalculatePath = true;

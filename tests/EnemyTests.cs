@@ -249,6 +249,31 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
+	public void APathFlownAgainAfterAWaitAtItsEndStartsFromItsFirstPoint()
+	{
+		new StageScene(("Prefab/Aliens/PFLooper", 1));
+		Prefab("Prefab/Aliens/PFLooper", go =>
+		{
+			AIMover m = Add<AIMover>(go);
+			for (int i = 0; i < 2; i++) m.mMoveInfos.Add(new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_ON_PATH, pathID = 1, moveMaxSpeed = 60, endWaitTime = 0.5f, endBehaviour = AIMover.MoveEnd.MOVE_NEXT });
+			Target(go, "EnemyTarget", 10, 100);
+			Add<AIController>(go, a => { a.mAIMover = m; a.mDeathTimer = 0.5f; });
+		});
+		Add<iTweenPath>(Go("Path1"), p => { p.pathName = "Path1"; p.nodes.AddRange(new[] { new Vector3(100, 0, 0), new Vector3(60, 20, 0), new Vector3(20, 0, 0) }); });
+		bool atEnd = false, backAtStart = false;
+		for (int i = 0; i < 600 && !backAtStart; i++)
+		{
+			Frames(1);
+			foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(AIController)))
+			{
+				atEnd |= c.transform.position.x < 30;
+				backAtStart |= atEnd && c.transform.position.x > 90;
+			}
+		}
+		Assert.True(backAtStart);
+	}
+
+	[Fact]
 	public void RandomEventsDropMeteorsSpikeBombsSporesAndFreighters()
 	{
 		StageScene s = new StageScene((Alien, 1));
