@@ -269,8 +269,12 @@ public class Dire : AIBossController {
                 {
                     DoNextAction();
                      // Set after DoNextAction so the countdown is not re-armed. Idle waits for the
-                     // pending move instead.
+                     // pending move instead, unless nothing was chosen, in which case it tries again.
                      mIdleCountdown = 0.0f;
+                     if (mActionState == ACTION_STATE.ACTION_IDLE && mPendingActionState == ACTION_STATE.ACTION_NONE)
+                     {
+                         mIdleCountdown = Random.Range(0.2f, 1.0f);
+                     }
                 }
             }
         }
