@@ -56,7 +56,7 @@ public class Dragonus : AIBossController
         mParentAnimation["WormBossA_FireAttackMiddle"].speed = animScaleGrowth;
         mParentAnimation["WormBossA_LungeAttackMiddle"].speed = animScaleGrowth;
         mParentAnimation["WormBossA_FireAttackLow"].speed = animScaleGrowth;
-        mParentAnimation["WormBossA_FireAttackMiddle"].speed = animScaleGrowth;
+        mParentAnimation["WormBossC_FireAttackMiddle"].speed = animScaleGrowth;
         mParentAnimation["WormBossB_LungeAttackMiddle"].speed = animScaleGrowth;
 
 		// setup sounds
@@ -124,6 +124,11 @@ public class Dragonus : AIBossController
 			{
 				mSoundDragonusWings.Stop();
 			}
+		}
+		
+		if (mFlameWeapon != null && mFlameWeapon.IsAttacking)
+		{
+			mFlameWeapon.StopFire();
 		}
 		
 		// Set before base.Kill so GoToIdleState can no longer leave the dying state during the
