@@ -41,7 +41,8 @@ public class GiantWeapon : WeaponSystem
             }
         }
 
-        mAttackAnim.Play("SA_Idle");
+        if (mAttackAnim != null)
+            mAttackAnim.Play("SA_Idle");
     }
 
 	public override void Destroy()
