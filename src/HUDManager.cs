@@ -676,6 +676,7 @@ public class HUDManager : NManager
 		// armorVal 3 uses mArmorColors[2] for blocks 0 to 2.
 		for(int i=0;i<armorVal;i++)
 		{
+			mArmorBlocks[i].gameObject.SetActive(true);
 			mArmorBlocks[i].color = mArmorColors[armorVal-1];
 		}
 		
