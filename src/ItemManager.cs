@@ -178,7 +178,10 @@ public class ItemManager : NManager
 			pickupObject = poolGameObj.CachedGameObject.GetComponent<Pickup>();			
 		}
 
-		pickupObject.Spawn( 0, vPos, Vector3.zero, inSpeed );
+		if( pickupObject != null )
+		{
+			pickupObject.Spawn( 0, vPos, Vector3.zero, inSpeed );
+		}
 		return pickupObject;
 	}
 
