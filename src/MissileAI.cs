@@ -180,7 +180,7 @@ public class MissileAI : ProjectileAI
 			Vector3 targetPosition = targetTansform.position;
 			targetPosition.z = this.transform.position.z;
 
-			mAimDirection = targetTansform.position - transform.position;
+			mAimDirection = targetPosition - transform.position;
 			float distance = mAimDirection.magnitude;
 			// Reaching within 5 units counts as a hit even without a trigger contact.
 			if ( distance <= 5.0f )
