@@ -614,7 +614,7 @@ public class NInventoryManager
 		
 		if (playerName != null) {
 			// GameObject.Find matches the object's name and returns only active objects. A spawned
-			// clone gets "(Clone)" added to its name, so it will not be found here later.
+			// clone is renamed to playerName below, so it is found here later while active.
 			vehicle = GameObject.Find(playerName);
 		}
 		
@@ -626,8 +626,11 @@ public class NInventoryManager
 			if (prefabVehicle == null) {
 				Debug.LogError("Unable to create player controller (vehicle) from resource");
 			} else {
-				// The new instance is not named or parented here.
+				// The new instance is named for later lookups but not parented here.
 				vehicle = Object.Instantiate(prefabVehicle) as GameObject; // create prefab
+				if (playerName != null && vehicle != null) {
+					vehicle.name = playerName;
+				}
 			}
 		}
 		
