@@ -137,8 +137,10 @@ public class NMenuInfoPanel : NMenu
 				}
 				mGridGO.transform.localPosition = pos;
 
-				// Bars past maxLevel are hidden, and bars up to maxLevel are never re-enabled
-				// here.
+				// Bars up to maxLevel are shown, and bars past maxLevel are hidden.
+				for (int i=0; i < maxLevel; i++) {
+					NGUITools.SetActive(mSpriteLevelBars[i].gameObject, true);
+				}
 				for (int i=maxLevel; i < 10; i++) {
 					NGUITools.SetActive(mSpriteLevelBars[i].gameObject, false);
 				}

@@ -272,6 +272,7 @@ public class HangarTests : MenuSceneTest
 	public void HangarListsTheInventoryAndBuysEquipsAndUpgradesForEnerjules()
 	{
 		Player.AddItemToInventory(NInventoryManager.GetInstance().CreateInventoryItemProfile(NInventoryManager.NITEM_WEAPON_JET_LASER));
+		Player.AddItemToInventory(NInventoryManager.GetInstance().CreateInventoryItemProfile(NInventoryManager.NITEM_MODULE_SHOCKWAVE));
 		OpenHangar(20000);
 		mHangar.OnWeaponsClick();
 		Frames(2);
@@ -313,6 +314,16 @@ public class HangarTests : MenuSceneTest
 		Assert.Equal(NInventoryManager.NITEM_WEAPON_JET_LASER, jet.GetEquippedWeaponAt(3).ItemInfo.UniqueName);
 		Assert.Equal("Equipped", laser.mEquipButtonLabel.text);
 		Assert.Equal(11000, Player.PlayerEJUnused);
+
+		// the info panel shows a bar a level: three for the shockwave, then five again for the missiles
+		mHangar.OnModulesClick();
+		Click(Item(mHangar.mInventoryPanelModules, "Shockwave"));
+		Frames(2);
+		Assert.Equal(3, mHangar.mInfoPanel.mSpriteLevelBars.Count(b => b.gameObject.activeSelf));
+		mHangar.OnWeaponsClick();
+		Click(missile);
+		Frames(2);
+		Assert.Equal(5, mHangar.mInfoPanel.mSpriteLevelBars.Count(b => b.gameObject.activeSelf));
 	}
 
 	[Fact]
