@@ -335,6 +335,8 @@ public class NSocialPrime: NSocial
 		if (profile == null) 
 			return;
 		NAchievementsProfile achievementsProfile = profile.AchievementsProfile;
+		if (achievementsProfile == null)
+			return;
 		
 		// Notify client that these achievements were completed.
 		int nAchievements = achievements.Count;
@@ -352,12 +354,12 @@ public class NSocialPrime: NSocial
 				// records it fine.  But this way it works with no change needed for the
 				// AchievementsProfile.
 				int finalDot = achievement.identifier.LastIndexOf(".");
-				// For an identifier such as "grp.sub.win" the name becomes ".win", with the dot
-				// kept, because Substring starts at the dot itself. An identifier with no dot is
+				// For an identifier such as "grp.sub.win" the name becomes "win", the part after
+				// the final dot. An identifier with no dot is
 				// passed through whole.
 				string achievementName = achievement.identifier;
 				if (finalDot >= 0)
-					achievementName = achievementName.Substring(finalDot);
+					achievementName = achievementName.Substring(finalDot + 1);
 
 				Debug.Log("Achievement: marking as complete from GC: id=" + achievementName);
 				achievementsProfile.MarkAsAchieved(achievementName, false, false);
