@@ -95,11 +95,11 @@ public class NTextAnimator : MonoBehaviour {
 			if (mDisplayTimer >= mDisplayDelay) {
 				
 				mNextIndex += 1;
+				mLabel.text = mText.Substring(0, mNextIndex);
 				
 				// Each step shows one more character. Once the index reaches the length, the loop
 				// condition fails, so the callback fires exactly once.
 				if (mNextIndex < mTextLength) {
-					mLabel.text = mText.Substring(0, mNextIndex + 1);
 					mDisplayTimer = 0;
 				}
 				else if (mCallbackTarget != null) {

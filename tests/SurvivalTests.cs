@@ -377,7 +377,7 @@ public class SurvivalTests : GameTest
 		// The text types out a letter a frame; a second into the wait after it, Next shows and
 		// moves on at once.
 		Frames(9);
-		Assert.Equal("Welcome to", label.text);
+		Assert.Equal("Welcome t", label.text);
 		Frames(100);
 		Assert.Equal("Welcome to the J.A.M. Training Simulation. Let's begin by learning how to control your Jet.", label.text);
 		Assert.False(td.mNextButtonGO.activeInHierarchy);
