@@ -105,8 +105,10 @@ public class NVehicleManager : NMenu
 			}
 		}
 		
-		// This hides all weapons after setup.
-		mPlayerController.HideAllWeaponsForMenu();
+		// Without a vehicle profile, this hides all weapons.
+		if (vehicleProfile == null) {
+			mPlayerController.HideAllWeaponsForMenu();
+		}
 	}
 	
 	public virtual void SetWeaponProfile(NInventoryWeaponProfile weaponProfile, NInventoryVehicleProfile vehicleProfile)
