@@ -59,6 +59,10 @@ public class ShieldItem : VehicleItem
 		// Start with the shield disabled.
 		mShieldState = SHIELD_STATE.SHIELD_DISABLED;
 
+		if (mShieldEffect == null)
+		{
+			mShieldEffect = base.GetComponentInChildren<ShieldEffect>();
+		}
 		mShieldEffect.SetStrength(percentageToMax);
 		HUDManager hudManager = GameDirector.GetInstance().NHUD;
 		hudManager.SetShieldHealthState(true, 100);
