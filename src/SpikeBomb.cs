@@ -14,6 +14,8 @@ public class SpikeBomb : ProjectileAI
 	public ParticleSystem mParticle = null;
 	
 	private bool mHasExploded = false;
+	private bool mHasBaseScale = false;
+	private Vector3 mBaseScale = Vector3.one;
 	
 	public CollisionTarget mCollisionTarget = null;
 	public DamagebleTarget mDamageTarget = null;
@@ -25,6 +27,11 @@ public class SpikeBomb : ProjectileAI
 		
 		mMoveDirection = moveDir;
 		mMoveSpeed = speed;
+		
+		if(!mHasBaseScale) {
+			mBaseScale = transform.localScale;
+			mHasBaseScale = true;
+		}
 		
 		// Ping-pong loop keeps the bomb pulsing between its spawn scale and mScaleTo for its whole
 		// life.
@@ -46,6 +53,10 @@ public class SpikeBomb : ProjectileAI
 	}
 	
 	public override void Destroy() {
+		iTween.Stop(this.gameObject);
+		if(mHasBaseScale) {
+			transform.localScale = mBaseScale;
+		}
 		mDamageTarget.Destroy();
 		mCollisionTarget.Destroy();
 		mParticle.Stop();

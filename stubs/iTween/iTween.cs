@@ -92,6 +92,12 @@ public class iTween : MonoBehaviour
 		if (a.ContainsKey("looptype")) tw.mLoop = (LoopType)a["looptype"];
 	}
 
+	// Stops every tween running on the object.
+	public static void Stop(GameObject target)
+	{
+		foreach (iTween tw in target.GetComponents<iTween>()) { tw.enabled = false; Destroy(tw); }
+	}
+
 	// A new tween of a kind replaces the one of that kind already running on the object.
 	static iTween Running(GameObject target, bool shake)
 	{
