@@ -27,7 +27,10 @@ public class WeaponGeneralProjectile : WeaponSystem
 		mAttackingAnim = false;
 		mPendingProjectileAI = null;
 
-		mAttackAnim.Play("SA_Idle");
+		if(mAttackAnim != null)
+		{
+			mAttackAnim.Play("SA_Idle");
+		}
 		
 		if(mAIController != null)
 		{
