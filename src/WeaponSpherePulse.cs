@@ -128,6 +128,7 @@ public class WeaponSpherePulse : WeaponSystem
                 }
                 else
                 {
+                    mDamageAffects = inDamageAffects;
                     fired = DoFire();
                 }
             }
