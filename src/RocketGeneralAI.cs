@@ -90,7 +90,7 @@ public class RocketGeneralAI : ProjectileAI
 			Vector3 targetPosition = targetTansform.position;
 			targetPosition.z = this.transform.position.z;
 
-			Vector3 aimDirection = targetTansform.position - transform.position;
+			Vector3 aimDirection = targetPosition - transform.position;
 			float distance = aimDirection.magnitude;
 			// Reaching within 10 units counts as a hit even without a trigger contact.
 			if ( distance <= 10.0f )
@@ -208,7 +208,7 @@ public class RocketGeneralAI : ProjectileAI
 		Vector3 targetPosition = targetTansform.position;
 		targetPosition.z = this.transform.position.z;
 
-		Vector3 aimDirection = targetTansform.position - transform.position;
+		Vector3 aimDirection = targetPosition - transform.position;
 		float distance = aimDirection.magnitude;
 		if ( distance <= 5.0f )
 		{
