@@ -114,6 +114,7 @@ public class WeaponSpherePulse : WeaponSystem
             if ((index == mNumPulses) && (mPlayingAttackingAnim == false))
             {
                 // Launch
+                mDamageAffects = inDamageAffects;
                 if (mAttackAnim != null)
                 {
                     mAttackAnim.Play(mFireAnimation);
@@ -124,11 +125,9 @@ public class WeaponSpherePulse : WeaponSystem
                     mPlayingAttackingAnim = true;
 
                     fired = true;
-                    mDamageAffects = inDamageAffects;
                 }
                 else
                 {
-                    mDamageAffects = inDamageAffects;
                     fired = DoFire();
                 }
             }
