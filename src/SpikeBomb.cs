@@ -14,11 +14,15 @@ public class SpikeBomb : ProjectileAI
 	public ParticleSystem mParticle = null;
 	
 	private bool mHasExploded = false;
-	private bool mHasBaseScale = false;
 	private Vector3 mBaseScale = Vector3.one;
 	
 	public CollisionTarget mCollisionTarget = null;
 	public DamagebleTarget mDamageTarget = null;
+	
+	public override void Awake() {
+		base.Awake();
+		mBaseScale = transform.localScale;
+	}
 	
 	public virtual void Spawn(uint inParentNID, Vector3 inPos, int inDamage, float inLifeTime, Vector3 moveDir, float speed) {
 		base.Spawn(inParentNID, inPos, inDamage, 0f, inLifeTime, ProjectileAI.DAMAGE_AFFECTS.DA_PLAYER, false);
@@ -27,11 +31,6 @@ public class SpikeBomb : ProjectileAI
 		
 		mMoveDirection = moveDir;
 		mMoveSpeed = speed;
-		
-		if(!mHasBaseScale) {
-			mBaseScale = transform.localScale;
-			mHasBaseScale = true;
-		}
 		
 		// Ping-pong loop keeps the bomb pulsing between its spawn scale and mScaleTo for its whole
 		// life.
@@ -54,9 +53,7 @@ public class SpikeBomb : ProjectileAI
 	
 	public override void Destroy() {
 		iTween.Stop(this.gameObject);
-		if(mHasBaseScale) {
-			transform.localScale = mBaseScale;
-		}
+		transform.localScale = mBaseScale;
 		mDamageTarget.Destroy();
 		mCollisionTarget.Destroy();
 		mParticle.Stop();
