@@ -628,7 +628,7 @@ public class NInventoryManager
 			} else {
 				// The new instance is named for later lookups but not parented here.
 				vehicle = Object.Instantiate(prefabVehicle) as GameObject; // create prefab
-				if (playerName != null && vehicle != null) {
+				if (playerName != null) {
 					vehicle.name = playerName;
 				}
 			}
