@@ -385,7 +385,7 @@ public class NMenuNewEquipPanel : NMenu
 			}
 			else
 			{
-				NInventoryVehicleProfile activeVehicleProfile = playerProfile.ActiveVehicleProfile;
+				NInventoryVehicleProfile activeVehicleProfile = mMenuHangar.ActiveVehicleProfile;
 				
 				if (itemInfo.GroupType == NInventoryManager.NInventoryGroupType.NINVENTORY_GROUP_WEAPON)
 				{
@@ -433,8 +433,6 @@ public class NMenuNewEquipPanel : NMenu
 				}
 				else if (itemInfo.GroupType == NInventoryManager.NInventoryGroupType.NINVENTORY_GROUP_SKIN)
 				{
-					// Paint goes on the vehicle shown in the hangar, whereas weapons and modules
-					// go on the player's active vehicle profile.
 					NInventoryVehicleProfile vehicleProfile = mMenuHangar.ActiveVehicleProfile;
 					if (vehicleProfile != null)
 					{
@@ -465,7 +463,7 @@ public class NMenuNewEquipPanel : NMenu
 		}
 		else if (itemInfo.GroupType == NInventoryManager.NInventoryGroupType.NINVENTORY_GROUP_WEAPON)
 		{
-			mMenuHangar.ActiveVehicleManager.SetWeaponProfile(itemProfile as NInventoryWeaponProfile, playerProfile.ActiveVehicleProfile);
+			mMenuHangar.ActiveVehicleManager.SetWeaponProfile(itemProfile as NInventoryWeaponProfile, mMenuHangar.ActiveVehicleProfile);
 		}
 	}
 	

@@ -159,8 +159,8 @@ public class NMenuNewInventoryItem : MonoBehaviour
 			// Disable the buy button since we own it already
 			NGUITools.SetActive(mBuyButton.gameObject, false);
 			
-			// Check for it being a weapon
-			if(mItemInfo.GroupType == NInventoryManager.NInventoryGroupType.NINVENTORY_GROUP_WEAPON)
+			// Check for it being a weapon or a vehicle
+			if((mItemInfo.GroupType == NInventoryManager.NInventoryGroupType.NINVENTORY_GROUP_WEAPON) || (mItemInfo.GroupType == NInventoryManager.NInventoryGroupType.NINVENTORY_GROUP_VEHICLE))
 			{
 				NGUITools.SetActive(mUpgradeButton.gameObject, false);
 				

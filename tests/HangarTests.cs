@@ -489,12 +489,32 @@ public class NewHangarTests : MenuSceneTest
 		Assert.Equal(NInventoryManager.NITEM_WEAPON_JET_MISSILE, mJet.ActiveWeaponInfo.UniqueName);
 		Assert.Equal("16000", mPlay.mLabelEnerjules.text);
 
-		// equip an owned weapon
+		// a second vehicle is bought and becomes the active one; the jet is shown again
+		Player.AddEJUnused(1000000);
+		mEquip.OnVehiclesButton();
+		Frames(2);
+		Click(Item(mEquip.mVehiclesInventoryPanel, "HellCat").mBuyButton);
+		Assert.Equal(NInventoryManager.NITEM_VEHICLE_HELI, Player.ActiveVehicleProfile.ItemInfo.UniqueName);
+		NMenuNewInventoryItem merc = Item(mEquip.mVehiclesInventoryPanel, "Merc-450");
+		Click(merc);
+		Frames(2);
+
+		// an owned weapon goes on the vehicle shown, not on the active one
+		mEquip.OnWeaponsButton();
+		Frames(2);
 		NMenuNewInventoryItem laser = Item(mEquip.mWeaponsInventoryPanel, "Laser");
 		Assert.True(laser.mEquipButton.gameObject.activeSelf);
 		Click(laser.mEquipButton);
 		Assert.Equal(NInventoryManager.NITEM_WEAPON_JET_LASER, jet.GetEquippedWeaponAt(3).ItemInfo.UniqueName);
 		Assert.Equal("Equipped", laser.mLabelLocked.text);
+
+		// the jet, owned but not active, is offered for equip and flown again
+		mEquip.OnVehiclesButton();
+		Frames(2);
+		Assert.True(merc.mEquipButton.gameObject.activeSelf);
+		Click(merc.mEquipButton);
+		Assert.Same(jet, Player.ActiveVehicleProfile);
+		Assert.Equal("Equipped", merc.mLabelLocked.text);
 
 		// a module: bought, shown in the info panel, then upgraded a level
 		mEquip.OnModulesButton();
