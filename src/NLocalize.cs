@@ -29,9 +29,9 @@ public class NLocalize
 		mTextMap.Add("tip"+tipIndex++, "Tip: The Energy Shield absorbs damage and doesn't reset your active weapon.");
 		mTextMap.Add("tip"+tipIndex++, "Tip: Armored enemies usually have weak spots underneath their body.");
 		mTextMap.Add("tip"+tipIndex++, "Tip: The fully upgraded Laser is a beautiful weapon of destruction.");
+		mTextMap.Add("tip"+tipIndex++, "Tip: Play on higher difficulties for a challenging but more rewarding experience.");
 		mTextMap.Add("tip"+tipIndex++, "Tip: To defeat Chegg you must destroy all 3 arms and all the shell pieces.");
 		mTextMap.Add("tip"+tipIndex++, "Tip: Having trouble with Chegg? Try moving around to lure it's arms out.");
-		mTextMap.Add("tip"+tipIndex++, "Tip: Play on higher difficulties for a challenging but more rewarding experience.");
 		mTextMap.Add("tip"+tipIndex++, "Tip: Gold Stars are awarded for 100% kills.");
 
 		mTextMap.Add("stage1Desc", "Neuropol is under attack by an unknown alien menace. Our defenses are barely holding. Seek out and destroy all enemies.\n\nWatch out for Medivacs evacuating citizens from hot zones.");

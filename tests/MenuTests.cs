@@ -428,8 +428,12 @@ public class MenuTests : GameTest
 		Assert.Equal(first, mLoader.mTutorial.activeSelf);
 		Assert.Equal(!first, mLoader.mTipLabel.gameObject.activeSelf);
 		Assert.Equal(first ? -125f : 0f, mLoader.mLoadingTransform.localPosition.y);
-		NLocalize text = NAppProfile.GetInstance().Localize;
-		if (!first) Assert.Contains(mLoader.mTipLabel.text, new[] { text.GetText("tip9"), text.GetText("tip10") });
+		// stage 4 draws only its two Chegg tips
+		for (int i = 0; i < 20 && !first; i++)
+		{
+			Assert.Contains("Chegg", mLoader.mTipLabel.text);
+			mLoader.SendMessage("SetRandomTip");
+		}
 		Assert.Equal(stage, NAppProfile.GetInstance().CurrentStageIndex);
 		Assert.Equal(2, NAppProfile.GetInstance().CurrentStageDifficulty);
 		Assert.Equal(NStageProfile.TranslateStageIndexToName(stage), Application.loadedLevelName);
