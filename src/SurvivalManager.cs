@@ -180,6 +180,7 @@ public class SurvivalManager : NManager
 			}
 			
 			// Setup another wave
+			mCountdownToNextWave -= deltaTime;
 			if (mCountdownToNextWave <= 0.0f || mTotalLiveEnemies + mPendingSpawnEnemies < mRandomMinEnemyCount)
 			{
 				float t = CreateRandomWave();

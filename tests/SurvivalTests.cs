@@ -265,6 +265,17 @@ public class SurvivalTests : GameTest
 		Assert.True(pool.GetNumberOfPoolObjects(Medium) > 0);
 	}
 
+	[Fact]
+	public void ANewWaveComesWhenItsTimerRunsOutThoughEnoughEnemiesLive()
+	{
+		GameDirector gd = SurvivalStage(2, 30f);
+		// Out of the jet's way, the enemies live on and stay above the round's minimum.
+		foreach (NSpawnPoint p in gd.NSurvivalManager.mSpawnPoints) p.transform.position = new Vector3(60, 40, GameDirector.PLAYER_Z);
+		PlayUntil(() => gd.mGameInstance.FlightTime > 7f);
+		Assert.Equal(0, gd.NSurvivalManager.TotalDeadEnemies);
+		Assert.Equal(SurvivalManager.MAX_ACTIVE_WAVES, gd.NSurvivalManager.NumWaves);
+	}
+
 	// ---- Training ----
 
 	static void PickupPrefab(string path, Pickup.PICKUP_TYPES type)
