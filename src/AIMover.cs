@@ -375,10 +375,10 @@ public class AIMover : MonoBehaviour {
 									}
 									else if (mMoveInfos[nextMoveMarker].moveType == AIMover.MoveType.MOVE_DIRECTION) {
 										// A direction move that follows starts at full speed, and
-										// this frame's extra step uses the current move's vector.
+										// this frame's extra step goes along its vector.
 										mCurrentSpeed = mCurrentMoveInfo.moveMaxSpeed;
-										newPos += mCurrentMoveInfo.mVector * mCurrentSpeed * timeElapsed;
-										RotateToLookAtTarget((newPos + mCurrentMoveInfo.mVector * distanceToTravel), mCurrentMoveInfo.rotateSpeed);
+										newPos += mMoveInfos[nextMoveMarker].mVector * mCurrentSpeed * timeElapsed;
+										RotateToLookAtTarget((newPos + mMoveInfos[nextMoveMarker].mVector * distanceToTravel), mCurrentMoveInfo.rotateSpeed);
 										bRecalculatePath = false;
 									}
 									else {

@@ -274,6 +274,39 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
+	public void AnEnemyGoingFromAPathStraightOnKeepsMovingAndFacingItsWay()
+	{
+		new StageScene(("Prefab/Aliens/PFDiver", 1));
+		Prefab("Prefab/Aliens/PFDiver", go =>
+		{
+			AIMover m = Add<AIMover>(go);
+			m.mMoveInfos.Add(new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_ON_PATH, pathID = 2, moveMaxSpeed = 60, rotateSpeed = 30, endBehaviour = AIMover.MoveEnd.MOVE_NEXT });
+			m.mMoveInfos.Add(new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_DIRECTION, mVector = Vector3.left, moveMaxSpeed = 60, rotateSpeed = 30, endBehaviour = AIMover.MoveEnd.MOVE_STAY_FOREVER });
+			Target(go, "EnemyTarget", 10, 100);
+			Add<AIController>(go, a => { a.mAIMover = m; a.mDeathTimer = 0.5f; });
+		});
+		Add<iTweenPath>(Go("Path2"), p => { p.pathName = "Path2"; p.nodes.AddRange(new[] { new Vector3(100, 0, 0), new Vector3(60, 10, 0), new Vector3(20, 0, 0) }); });
+		float lastX = float.MaxValue;
+		int still = 0;
+		for (int i = 0; i < 600 && lastX > -20; i++)
+		{
+			Frames(1);
+			foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(AIController)))
+			{
+				float x = c.transform.position.x;
+				// The frame after the path's end, where the next move starts, stands still, as any
+				// move's end does; the hand-off frame before it steps on.
+				still = x == lastX ? still + 1 : 0;
+				Assert.True(still < 2, "stalled at " + x);
+				// Facing left, as a rotation of zero has it, within 45 degrees.
+				if (x < 90) Assert.True((c.transform.rotation * Vector3.left).x < -0.7f, "turned at " + x);
+				lastX = x;
+			}
+		}
+		Assert.True(lastX <= -20);
+	}
+
+	[Fact]
 	public void RandomEventsDropMeteorsSpikeBombsSporesAndFreighters()
 	{
 		StageScene s = new StageScene((Alien, 1));
