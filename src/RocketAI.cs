@@ -58,9 +58,7 @@ public class RocketAI : ProjectileAI
 					{
 						otherDestroyed = false;
 						Quaternion rotation = Quaternion.AngleAxis( Random.Range(-55.0f, 55.0f), Vector3.forward);
-						// Unlike the pulse, the bounce does not reverse the direction; it only
-						// turns it by up to 55 degrees.
-						mAimDirection = rotation * mAimDirection;
+						mAimDirection = rotation * -mAimDirection;
 						transform.rotation = rotation * transform.rotation;
 					}
 					else

@@ -307,6 +307,28 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
+	public void ARocketThatBouncesOffArmourFliesBackTheWayItCame()
+	{
+		new StageScene((Alien, 1));
+		Prefab("Prefab/Weapons/PFBouncer", go => { Box(go, 4f); Add<RocketAI>(go, r => r.mArmorBounce = true); });
+		DamagebleTarget armour = Target(Go("Wall"), "EnemyTarget", 10);
+		armour.mArmor = true;
+		armour.transform.position = new Vector3(40, 0, GameDirector.PLAYER_Z);
+		Frames(30);
+		RocketAI rocket = (RocketAI)NPool.GetInstance().GetFreeObject("Prefab/Weapons/PFBouncer", true);
+		rocket.Spawn(0, new Vector3(0, 0, GameDirector.PLAYER_Z), 1, 60, 5, ProjectileAI.DAMAGE_AFFECTS.DA_ALIENS, true, Vector3.right);
+		float furthest = 0;
+		for (int i = 0; i < 60; i++)
+		{
+			Frames(1);
+			furthest = Mathf.Max(furthest, rocket.transform.position.x);
+		}
+		Assert.True(rocket.IsSpawned);
+		Assert.InRange(furthest, 25, 40);
+		Assert.True(rocket.transform.position.x < 10);
+	}
+
+	[Fact]
 	public void RandomEventsDropMeteorsSpikeBombsSporesAndFreighters()
 	{
 		StageScene s = new StageScene((Alien, 1));
