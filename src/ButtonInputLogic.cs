@@ -89,14 +89,13 @@ public class ButtonInputLogic : MonoBehaviour
 		localPos.Normalize();
 		mOffsetDir = localPos * mOffsetRatio;
 		
-		// Up lights only above 0.2; anything below lights down, and exactly 0.2 leaves the
-		// previous tint.
+		// Up lights above 0.2 and down below -0.2; between them the previous tint stays.
 		if (mOffsetDir.y > 0.2f)
 		{
 			mInnerUp.color = new Color(1.0f,1.0f,0.0f,0.69411767f);
 			mInnerDown.color = new Color(1.0f,1.0f,1.0f,0.69411767f);
 		}
-		else if (mOffsetDir.y < 0.2f)
+		else if (mOffsetDir.y < -0.2f)
 		{
 			mInnerUp.color = new Color(1.0f,1.0f,1.0f,0.69411767f);
 			mInnerDown.color = new Color(1.0f,1.0f,0.0f,0.69411767f);

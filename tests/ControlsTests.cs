@@ -142,6 +142,15 @@ public class ControlsTests : GameTest
 	}
 
 	[Fact]
+	public void AFingerJustAboveTheUpDownPadsCentreLightsNeitherHalf()
+	{
+		HUDManager hud = JetStage(Steering.INPUT_DPAD).NHUD;
+		Press(hud.mButtonInput, (Vector2)hud.UICam.WorldToScreenPoint(hud.mButtonInput.transform.position) + new Vector2(0, 6), true);
+		Assert.Equal(1f, hud.mButtonInput.mInnerUp.color.b);
+		Assert.Equal(1f, hud.mButtonInput.mInnerDown.color.b);
+	}
+
+	[Fact]
 	public void WeaponButtonsSwitchWeaponsAndTheFireButtonScansAndLaunches()
 	{
 		GameDirector gd = JetStage(Steering.INPUT_TOUCH);
