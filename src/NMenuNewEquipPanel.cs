@@ -433,13 +433,12 @@ public class NMenuNewEquipPanel : NMenu
 				}
 				else if (itemInfo.GroupType == NInventoryManager.NInventoryGroupType.NINVENTORY_GROUP_SKIN)
 				{
-					NInventoryVehicleProfile vehicleProfile = mMenuHangar.ActiveVehicleProfile;
-					if (vehicleProfile != null)
+					if (activeVehicleProfile != null)
 					{
-						bEquipped = vehicleProfile.EquipSkin(itemProfile as NInventorySkinProfile);
+						bEquipped = activeVehicleProfile.EquipSkin(itemProfile as NInventorySkinProfile);
 						if (bEquipped)
 						{
-							mMenuHangar.ActiveVehicleManager.SetSkinProfile(itemProfile.ItemInfo as NInventorySkinInfo, vehicleProfile);
+							mMenuHangar.ActiveVehicleManager.SetSkinProfile(itemProfile.ItemInfo as NInventorySkinInfo, activeVehicleProfile);
 							
 							menuInvItem = (NMenuNewInventoryItem) mPaintInventoryPanel.GetMenuInventoryItem(itemInfo);
 							menuInvItem.Refresh(itemProfile);
