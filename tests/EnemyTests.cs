@@ -248,18 +248,24 @@ public class EnemyTests : GameTest
 		Assert.Equal(1, s.Director.mGameInstance.Kills);
 	}
 
-	[Fact]
-	public void APathFlownAgainAfterAWaitAtItsEndStartsFromItsFirstPoint()
+	/// <summary>A stage whose one wave is an enemy flying the given moves; Path1 runs from x 100 to 20, rising to the given height half-way.</summary>
+	static void PathFlier(float rise, params AIMover.AIMoveInfo[] moves)
 	{
-		new StageScene(("Prefab/Aliens/PFLooper", 1));
-		Prefab("Prefab/Aliens/PFLooper", go =>
+		new StageScene(("Prefab/Aliens/PFFlier", 1));
+		Prefab("Prefab/Aliens/PFFlier", go =>
 		{
-			AIMover m = Add<AIMover>(go);
-			for (int i = 0; i < 2; i++) m.mMoveInfos.Add(new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_ON_PATH, pathID = 1, moveMaxSpeed = 60, endWaitTime = 0.5f, endBehaviour = AIMover.MoveEnd.MOVE_NEXT });
+			AIMover m = Add<AIMover>(go, x => x.mMoveInfos.AddRange(moves));
 			Target(go, "EnemyTarget", 10, 100);
 			Add<AIController>(go, a => { a.mAIMover = m; a.mDeathTimer = 0.5f; });
 		});
-		Add<iTweenPath>(Go("Path1"), p => { p.pathName = "Path1"; p.nodes.AddRange(new[] { new Vector3(100, 0, 0), new Vector3(60, 20, 0), new Vector3(20, 0, 0) }); });
+		Add<iTweenPath>(Go("Path1"), p => { p.pathName = "Path1"; p.nodes.AddRange(new[] { new Vector3(100, 0, 0), new Vector3(60, rise, 0), new Vector3(20, 0, 0) }); });
+	}
+
+	[Fact]
+	public void APathFlownAgainAfterAWaitAtItsEndStartsFromItsFirstPoint()
+	{
+		AIMover.AIMoveInfo path = new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_ON_PATH, pathID = 1, moveMaxSpeed = 60, endWaitTime = 0.5f, endBehaviour = AIMover.MoveEnd.MOVE_NEXT };
+		PathFlier(20, path, path);
 		bool atEnd = false, backAtStart = false;
 		for (int i = 0; i < 600 && !backAtStart; i++)
 		{
@@ -276,16 +282,8 @@ public class EnemyTests : GameTest
 	[Fact]
 	public void AnEnemyGoingFromAPathStraightOnKeepsMovingAndFacingItsWay()
 	{
-		new StageScene(("Prefab/Aliens/PFDiver", 1));
-		Prefab("Prefab/Aliens/PFDiver", go =>
-		{
-			AIMover m = Add<AIMover>(go);
-			m.mMoveInfos.Add(new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_ON_PATH, pathID = 2, moveMaxSpeed = 60, rotateSpeed = 30, endBehaviour = AIMover.MoveEnd.MOVE_NEXT });
-			m.mMoveInfos.Add(new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_DIRECTION, mVector = Vector3.left, moveMaxSpeed = 60, rotateSpeed = 30, endBehaviour = AIMover.MoveEnd.MOVE_STAY_FOREVER });
-			Target(go, "EnemyTarget", 10, 100);
-			Add<AIController>(go, a => { a.mAIMover = m; a.mDeathTimer = 0.5f; });
-		});
-		Add<iTweenPath>(Go("Path2"), p => { p.pathName = "Path2"; p.nodes.AddRange(new[] { new Vector3(100, 0, 0), new Vector3(60, 10, 0), new Vector3(20, 0, 0) }); });
+		PathFlier(10, new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_ON_PATH, pathID = 1, moveMaxSpeed = 60, rotateSpeed = 30, endBehaviour = AIMover.MoveEnd.MOVE_NEXT },
+			new AIMover.AIMoveInfo { moveType = AIMover.MoveType.MOVE_DIRECTION, mVector = Vector3.left, moveMaxSpeed = 60, rotateSpeed = 30, endBehaviour = AIMover.MoveEnd.MOVE_STAY_FOREVER });
 		float lastX = float.MaxValue;
 		int still = 0;
 		for (int i = 0; i < 600 && lastX > -20; i++)
