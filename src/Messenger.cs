@@ -61,8 +61,9 @@ public static class Messenger
     /// <param name="mode">BroadcastMode to broadcast in</param>
     public static void Broadcast(string eventType, MessengerMode mode)
     {
+        MessengerInternal.OnBroadcasting(eventType, mode);
         Delegate @delegate;
-        // With no entry for the id, broadcasting does nothing and raises no error.
+        // With no entry for the id, broadcasting does nothing unless the mode requires a listener.
         if (eventTable.TryGetValue(eventType, out @delegate))
         {
             // as returns null both for a stored null and for a delegate of another type, so either
@@ -141,6 +142,7 @@ public static class Messenger<T>
     /// <param name="mode">BroadcastMode to broadcast in</param>
     public static void Broadcast(string eventType, T arg1, MessengerMode mode)
     {
+        MessengerInternal.OnBroadcasting(eventType, mode);
         Delegate @delegate;
         if (eventTable.TryGetValue(eventType, out @delegate))
         {
@@ -218,6 +220,7 @@ public static class Messenger<T, U>
     /// <param name="mode">BroadcastMode to broadcast in</param>
     public static void Broadcast(string eventType, T arg1, U arg2, MessengerMode mode)
     {
+        MessengerInternal.OnBroadcasting(eventType, mode);
         Delegate @delegate;
         if (eventTable.TryGetValue(eventType, out @delegate))
         {
@@ -292,6 +295,7 @@ public static class Messenger<T, U, V>
     /// <param name="mode">BroadcastMode to broadcast in</param>
     public static void Broadcast(string eventType, T arg1, U arg2, V arg3, MessengerMode mode)
     {
+        MessengerInternal.OnBroadcasting(eventType, mode);
         Delegate @delegate;
         if (eventTable.TryGetValue(eventType, out @delegate))
         {

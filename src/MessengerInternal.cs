@@ -69,6 +69,18 @@ public static class MessengerInternal
         }
     }
 
+    /// <summary>
+    /// Raises an error when a message that requires a listener is sent with none on it.
+    /// </summary>
+    public static void OnBroadcasting(string eventType, MessengerMode mode)
+    {
+        if (mode == MessengerMode.REQUIRE_LISTENER && !eventTable.ContainsKey(eventType))
+        {
+            throw new BroadcastException(string.Format(
+                "Broadcasting message {0} but no listener found.", eventType));
+        }
+    }
+
     public static BroadcastException CreateBroadcastSignatureException(string eventType)
     {
         return new BroadcastException(string.Format(

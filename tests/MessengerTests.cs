@@ -50,4 +50,14 @@ public class MessengerTests : GameTest
 		Messenger<string>.Broadcast("msg", "ok");
 		Assert.Equal("ok", got);
 	}
+
+	[Fact]
+	public void AMessageThatRequiresAListenerIsRefusedWithNone()
+	{
+		Messenger.Broadcast("none");
+		Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger.Broadcast("none", MessengerMode.REQUIRE_LISTENER));
+		Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger<int>.Broadcast("none", 1, MessengerMode.REQUIRE_LISTENER));
+		Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger<int, int>.Broadcast("none", 1, 2, MessengerMode.REQUIRE_LISTENER));
+		Assert.Throws<MessengerInternal.BroadcastException>(() => Messenger<int, int, int>.Broadcast("none", 1, 2, 3, MessengerMode.REQUIRE_LISTENER));
+	}
 }
