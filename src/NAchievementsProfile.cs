@@ -167,10 +167,10 @@ public class NAchievementsProfile
 	{
 		NInventoryVehicleProfile vehicleProfile = playerProfile.ActiveVehicleProfile;
 		
-		// Checks equipped module slots 1, 2 and 3, not slot 0.
-		if(vehicleProfile.GetEquippedModuleAt(1)!=null 
-		&& vehicleProfile.GetEquippedModuleAt(2)!=null
-		&& vehicleProfile.GetEquippedModuleAt(3)!=null)
+		// Module slots are numbered 1 to 3; any two of them filled earn it.
+		if((vehicleProfile.GetEquippedModuleAt(1)!=null ? 1 : 0)
+		+ (vehicleProfile.GetEquippedModuleAt(2)!=null ? 1 : 0)
+		+ (vehicleProfile.GetEquippedModuleAt(3)!=null ? 1 : 0) >= 2)
 		{
 			MarkAsAchieved("deckedOut", true, true);
 		}

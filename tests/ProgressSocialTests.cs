@@ -222,6 +222,25 @@ public class ProgressSocialTests : GameTest
 	}
 
 	[Fact]
+	public void AStageStartedWithTwoModulesEarnsDeckedOut()
+	{
+		StandInPlayer.SetPlatform(RuntimePlatform.WindowsEditor);
+		MenuScene();
+		NPlayerProfile p = NAppProfile.GetInstance().ActivePlayerProfile;
+		NInventoryVehicleProfile jet = p.ActiveVehicleProfile;
+		string[] modules = { NInventoryManager.NITEM_MODULE_SHIELD, NInventoryManager.NITEM_MODULE_SHOCKWAVE };
+		for (int i = 0; i < modules.Length; i++)
+		{
+			Assert.False(p.AchievementsProfile.GetAchievementByID("deckedOut").mAchieved);
+			NInventoryModuleProfile module = (NInventoryModuleProfile)NInventoryManager.GetInstance().CreateInventoryItemProfile(modules[i]);
+			p.AddItemToInventory(module);
+			jet.EquipModuleAt(1 + 2 * i, module);
+			p.AchievementsProfile.OnPlayStage(p);
+		}
+		Assert.True(p.AchievementsProfile.GetAchievementByID("deckedOut").mAchieved);
+	}
+
+	[Fact]
 	public void DemoStaysSignedOutKeepsUploadsWaitingAndShowsItsOwnPanels()
 	{
 		PlayOffline();
