@@ -21,8 +21,7 @@ public class WeaponMissile : WeaponSystem
     /// </summary>
     private MissileAI[] mPendingMissiles = null;				// List of pending missiles
     /// <summary>
-    /// Only counts up for the player weapon, but counts down on every launch, so it can only be
-    /// trusted as a slot count when IsPlayerWeapon is true.
+    /// Filled slots in mPendingMissiles: up on each lock, down on each launch or released lock.
     /// </summary>
     private int mPendingMissileCount = 0;					 // Number of pending missiles
     private int mNextPendingMissile = 0;					 // Index of next pending missile to fire
@@ -255,12 +254,10 @@ public class WeaponMissile : WeaponSystem
         // Check fire cooldown
         mFireCooldown = mFireTimer;
 
+        mPendingMissileCount++;
+
         if (IsPlayerWeapon == true)
         {
-            // Count and sound are player-only; for other owners the slot is filled without
-            // counting it.
-            mPendingMissileCount++;
-
             // Play sound
             GameDirector.GetInstance().NAudioManager.PlaySoundEffect(GameDirector.GetInstance().NAudioManager.mSoundMissileLock, 1.0f);
 
